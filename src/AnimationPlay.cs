@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class AnimationPlay : MonoBehaviour
+{
+    public void Play()
+    {
+        GetComponent<Animation>().Play();
+    }
+
+    public void Play(string clipname)
+    {
+        GetComponent<Animation>().Play(clipname);
+    }
+}

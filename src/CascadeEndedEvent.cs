@@ -1,0 +1,6 @@
+public class CascadeEndedEvent : Event {
+  /// <summary>
+  /// Has no payload; only its type matters for dispatch.
+  /// </summary>
+  public CascadeEndedEvent() {}
+}

@@ -1,0 +1,7 @@
+	
+public class GameResettedEvent : Event {
+	/// <summary>
+	/// Has no payload; only its type matters for dispatch.
+	/// </summary>
+	public GameResettedEvent() {}
+}

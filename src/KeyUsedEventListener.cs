@@ -1,0 +1,4 @@
+public interface KeyUsedEventListener : Listener
+{
+    void onKeyUsed(KeyUsedEvent e);
+}

@@ -1,0 +1,4 @@
+public interface MatchEventListener : Listener
+{
+    void onMatch(MatchEvent e);
+}

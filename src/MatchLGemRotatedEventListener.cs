@@ -1,0 +1,4 @@
+public interface MatchLGemRotatedEventListener : Listener
+{
+    void onMatchLGemRotated(MatchLGemRotatedEvent e);
+}

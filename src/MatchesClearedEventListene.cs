@@ -1,0 +1,4 @@
+public interface MatchesClearedEventListene : Listener
+{
+    void onMatchesCleared(MatchesClearedEvent e);
+}

@@ -1,0 +1,4 @@
+public interface NextPowerPhaseEventListener : Listener
+{
+    void onNextPowerPhase(NextPowerPhaseEvent e);
+}

@@ -1,0 +1,4 @@
+public interface PauseGameEventListener : Listener
+{
+    void onPauseGame(PauseGameEvent e);
+}

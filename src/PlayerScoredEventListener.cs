@@ -1,0 +1,4 @@
+public interface PlayerScoredEventListener : Listener
+{
+    void onPlayerScored(PlayerScoredEvent e);
+}

@@ -1,0 +1,4 @@
+public interface PowerActivatedEventListener : Listener
+{
+    void onPowerActivated(PowerActivatedEvent e);
+}

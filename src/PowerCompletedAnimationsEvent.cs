@@ -1,0 +1,10 @@
+public class PowerCompletedAnimationsEvent : Event {
+
+	/// <summary>
+	/// Has no payload; only its type matters for dispatch.
+	/// </summary>
+	public PowerCompletedAnimationsEvent() {
+
+	}
+
+}

@@ -1,0 +1,4 @@
+public interface PowerCompletedAnimationsEventListener : Listener
+{
+    void onPowerCompletedAnimations(PowerCompletedAnimationsEvent e);
+}

@@ -1,0 +1,4 @@
+public interface PowerFinishedEventListener : Listener
+{
+    void onPowerFinished(PowerFinishedEvent e);
+}

@@ -1,0 +1,4 @@
+public interface PowerProgressChangedEventListener : Listener
+{
+    void onPowerProgressChanged(PowerProgressChangedEvent e);
+}

@@ -1,0 +1,4 @@
+public interface PowerUnlockedEventListener : Listener
+{
+    void onPowerUnlocked(PowerUnlockedEvent e);
+}

@@ -1,0 +1,4 @@
+public interface PreGameStartFinishedEventListener : Listener
+{
+    void onPreGameStartFinished(PreGameStartFinishedEvent e);
+}

@@ -1,0 +1,4 @@
+public interface PreGameWonEventListener : Listener
+{
+    void onPreGameWon(PreGameWonEvent e);
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Lookups only; nothing here changes a gem or a tile.
+/// </summary>
+public interface ReadOnlyBoard
+{
+    Gem getGem(BoardPosition position);
+    Tile getTile(BoardPosition tile);
+}

@@ -1,0 +1,4 @@
+public interface RestartGameEventListener : Listener
+{
+    void onRestartGame(RestartGameEvent e);
+}

@@ -1,0 +1,4 @@
+public interface SingleGemBreakEventListener : Listener
+{
+    void onSingleGemBreak(SingleGemBreakEvent e);
+}

@@ -1,0 +1,4 @@
+public interface StarLostEventListener : Listener
+{
+    void onStarLost(StarLostEvent e);
+}

@@ -1,0 +1,4 @@
+public interface StarMeterUpdateEventListener : Listener
+{
+    void onStarMeterUpdate(StarMeterUpdateEvent e);
+}

@@ -1,0 +1,4 @@
+public interface StarPositionUpdateEventListener : Listener
+{
+    void onStarPositionUpdate(StarPositionUpdateEvent e);
+}

@@ -1,0 +1,4 @@
+public interface StartGameEventListener : Listener
+{
+    void onStartGame(StartGameEvent e);
+}

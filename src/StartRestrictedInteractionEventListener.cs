@@ -1,0 +1,4 @@
+public interface StartRestrictedInteractionEventListener : Listener
+{
+    void onStartRestrictedInteraction(StartRestrictedInteractionEvent e);
+}

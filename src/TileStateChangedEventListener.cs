@@ -1,0 +1,4 @@
+public interface TileStateChangedEventListener : Listener
+{
+    void onTileStateChanged(TileStateChangedEvent e);
+}

@@ -1,0 +1,4 @@
+public interface TrySwapGemEventListener : Listener
+{
+    void onTrySwapGem(TrySwapGemEvent e);
+}

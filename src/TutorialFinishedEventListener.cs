@@ -1,0 +1,4 @@
+public interface TutorialFinishedEventListener : Listener
+{
+    void onTutorialFinished(TutorialFinishedEvent e);
+}

@@ -1,0 +1,10 @@
+public enum UnlockConditions
+{
+    /// <summary>
+    /// Value 0, so an unset condition reads as NotUnlockable.
+    /// </summary>
+    NotUnlockable,
+    AlreadyUnlocked,
+    UnlockAfterXAmountLevelsPlayed,
+    UnlockAfterTotalStarCountIsX
+}

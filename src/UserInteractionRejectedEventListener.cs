@@ -1,0 +1,4 @@
+public interface UserInteractionRejectedEventListener : Listener
+{
+    void onUserInteractionRejected(UserInteractionRejectedEvent e);
+}

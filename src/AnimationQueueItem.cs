@@ -1,6 +1,5 @@
 using System;
 
-using Match3;
 
 using UnityEngine;
 using UnityEngine.UI;
@@ -246,7 +245,7 @@ public class AnimationQueueItem : Listener,
 	private void doStopCurrentActivePower()
 	{
 		// Cancels the Frenzy power specifically, whatever power is active.
-		EventController.submitEvent(new CancelPowerEvent(Match3.PowerType.Frenzy, true));
+		EventController.submitEvent(new CancelPowerEvent(PowerType.Frenzy, true));
 		this.finished = true;
 	}
 
@@ -293,7 +292,7 @@ public class AnimationQueueItem : Listener,
 
 	private void doActivateFrenzyPower()
 	{
-		EventController.submitEvent(new ActivatePowerEvent(Match3.PowerType.Frenzy));
+		EventController.submitEvent(new ActivatePowerEvent(PowerType.Frenzy));
 		this.finished = true;
 	}
 
@@ -304,7 +303,7 @@ public class AnimationQueueItem : Listener,
 	{
 		// beginLevelNumber is one-based; the level index passed on is one lower, e.g. 3 loads
 		// index 2.
-		MainGameScreen.currentLevel = Match3.LevelManager.loadLevel(new LevelInfo(this.beginLevelLocation, this.beginLevelNumber-1));
+		MainGameScreen.currentLevel = LevelManager.loadLevel(new LevelInfo(this.beginLevelLocation, this.beginLevelNumber-1));
 		if(GameObject.Find ("InkSplash") != null)
 		{
 			GameObject.Find ("InkSplash").GetComponent<InkSplashEffect>().loadScene("MainGame");

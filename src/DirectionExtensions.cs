@@ -68,7 +68,7 @@ public static class DirectionExtensions {
     /// The larger axis wins; equal magnitudes count as vertical, so (1, 1) gives Up and (0, 0)
     /// gives Up.
     /// </summary>
-    public static Direction Classify(Vector2 vec) {
+    public static Direction Classify(this Vector2 vec) {
         if (Mathf.Abs(vec.x) > Mathf.Abs(vec.y)) {
             if (vec.x < 0)
                 return Direction.Left;

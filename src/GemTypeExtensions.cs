@@ -133,7 +133,7 @@ public static class GemTypeExtensions {
     /// <summary>
     /// Unknown or empty strings give NotSet.
     /// </summary>
-    public static GemType fromString(string gemType) {
+    public static GemType fromString(this string gemType) {
 
         switch (gemType) {
             case "gem1": return GemType.Type1;
@@ -166,7 +166,7 @@ public static class GemTypeExtensions {
     /// Match-4 keeps the gem colour; non-colour types fall out of the inner switch to NotSet, as do
     /// Match3 and key-and-lock.
     /// </summary>
-    public static GemType fromMatch(Match match, GemType type) {
+    public static GemType fromMatch(this Match match, GemType type) {
         switch (match.m_Type) {
             case OLDMatchType.Match4:
                 switch (type) {

@@ -23,6 +23,8 @@ public enum InteractionType {
 	WaitForStoreItemSelected,
 	WaitForBuy,
 	WaitForSell,
-	WaitForNextButtonPress
+	WaitForNextButtonPress,
+	WaitForButtonPress,
+	None
 
 }

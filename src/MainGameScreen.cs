@@ -191,7 +191,8 @@ public class MainGameScreen
 		Starting,
 		Playing,
 		Pausing,
-		GameOver
+		GameOver,
+		StartTitle
 	}
 
 	private static UIGameState _gameState;

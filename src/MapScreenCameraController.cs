@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Resist.Debugging;
 using Debug = UnityEngine.Debug;
 
 public class MapScreenCameraController : MonoBehaviour

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using SimpleJSON;
-using DG.Tweening;
 
 public class Match
 {

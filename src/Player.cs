@@ -52,7 +52,7 @@ public class Player
 		// A missing row is created on demand, so reads and writes never see a null row.
 		if(row==null)
 		{
-			table.addRow();
+			table.addRow(new string[0]);
 			row = table.getRow(rowIndex);
 	
 		}

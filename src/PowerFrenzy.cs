@@ -7,7 +7,6 @@ using UnityEngine;
  * start to move to swap the gems. When the frenzy power runs out, the board requires a match
  * to swap again.
  */
-using NADA;
 
 /// <summary>
 /// Swapping stays open for the whole duration instead of requiring a match first.

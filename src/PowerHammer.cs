@@ -1,4 +1,3 @@
-using NADA;
 
 public class PowerHammer : UseLimitedPower {
 

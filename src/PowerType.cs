@@ -13,5 +13,6 @@ public enum PowerType
     /// RANDOM is 9 and UNKNOWN is 10; Hammer, value 0, is the default.
     /// </summary>
     RANDOM,
-    UNKNOWN
+    UNKNOWN,
+    NotSet
 }

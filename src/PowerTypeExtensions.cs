@@ -6,7 +6,7 @@ public static class PowerTypeExtensions {
 	/// <summary>
 	/// Matching is case-insensitive; null and unknown names both map to UNKNOWN.
 	/// </summary>
-	public static PowerType fromName(string name) {
+	public static PowerType fromName(this string name) {
 
 		if (name == null) {
 			return PowerType.UNKNOWN;

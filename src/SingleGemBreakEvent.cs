@@ -23,6 +23,9 @@ public class SingleGemBreakEvent : Event {
 		this.breakCause = breakCause;
 	}
 
+	public SingleGemBreakEvent(int row, int column, GemType type, GemBreakCause breakCause) : this(row, column, type, breakCause, new Gem[0]) {
+	}
+
 	/// <summary>
 	/// targetType is left at its default value here.
 	/// </summary>

@@ -202,7 +202,7 @@ public class StoreBoardAnimation : MonoBehaviour
     {
         animation.run(
             onComplete: onComplete,
-            onEvaluateTile: destroyGem
+            destroyGem: (row, column) => destroyGem(row, column)
         );
     }
 

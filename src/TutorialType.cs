@@ -16,5 +16,6 @@ public enum TutorialType {
 	/// <summary>
 	/// Placed after the non-tutorial entries, so its value is 13, not 10.
 	/// </summary>
-	TutorialHammer
+	TutorialHammer,
+	CardCollection
 }

@@ -1,6 +1,5 @@
 using System;
 
-using Match3;
 
 using UnityEngine;
 

@@ -103,7 +103,7 @@ public class UICardCollection : MonoBehaviour
 		// marked done.
 		if(!PlayerPrefs.HasKey("_profile" + Profiles.currentActiveProfileIndex + "_cardCollectionTut") || PlayerPrefs.GetInt("_profile" + Profiles.currentActiveProfileIndex + "_cardCollectionTut", 0) == 0) 
 		{
-			MapScreen.Instance.tutorials[TutorialType.CardCollection].runTutorial();
+			MapScreen.Instance.tutorials.first(tut => tut.tutorialType == TutorialType.CardCollection).runTutorial();
 			
 			PlayerPrefs.SetInt("_profile" + Profiles.currentActiveProfileIndex + "_cardCollectionTut", 1);
 			PlayerPrefs.Save();

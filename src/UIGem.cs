@@ -479,7 +479,7 @@ public class UIGem : MonoBehaviour, ITouchable, Listener, AwaitingNextPowerPhase
                 {
                     Direction dir = DirectionExtensions.Classify(neighbour.boardPosition, this.boardPosition);
                     wasClickSwap = true;
-                    EventController.submitEvent<TrySwapGemEvent>(new TrySwapGemEvent(neighbour.row, neighbour.column, dir, true));
+                    EventController.submitEvent(new TrySwapGemEvent(neighbour.row, neighbour.column, dir, true));
 
                     GameObjectExtensions.Destroy(MainGameScreen.Instance.lastTouchedGem.selectedEffect);
                     MainGameScreen.Instance.lastTouchedGem = null;

@@ -3,7 +3,7 @@ public static class UpgradablesExtensions
     /// <summary>
     /// All rotate sizes share one upgrade set. Any other power type maps to Unknown.
     /// </summary>
-    public static Upgradables from(PowerType type) {
+    public static Upgradables from(this PowerType type) {
         switch (type)
         {
             case PowerType.Frenzy:
@@ -35,7 +35,7 @@ public static class UpgradablesExtensions
     /// <summary>
     /// Maps special gems to their upgrade group. Any other gem maps to Unknown.
     /// </summary>
-    public static Upgradables from (GemType type)
+    public static Upgradables from (this GemType type)
     {
         switch (type)
         {

@@ -1,0 +1,4 @@
+public interface AchievementUnlockedEventListener : Listener
+{
+    void onAchievementUnlocked(AchievementUnlockedEvent e);
+}

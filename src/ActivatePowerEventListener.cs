@@ -1,0 +1,4 @@
+public interface ActivatePowerEventListener : Listener
+{
+    void onActivatePower(ActivatePowerEvent e);
+}

@@ -1,0 +1,4 @@
+public interface AnimationCompletedEventListener : Listener
+{
+    void onAnimationCompleted(AnimationCompletedEvent e);
+}

@@ -1,0 +1,4 @@
+public interface AwaitingAnimationCompletedEventListener : Listener
+{
+    void onAwaitingAnimationCompleted(AwaitingAnimationCompletedEvent e);
+}

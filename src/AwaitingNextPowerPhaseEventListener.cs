@@ -1,0 +1,4 @@
+public interface AwaitingNextPowerPhaseEventListener : Listener
+{
+    void onAwaitingNextPowerPhase(AwaitingNextPowerPhaseEvent e);
+}

@@ -1,0 +1,4 @@
+public interface CancelPowerEventListener : Listener
+{
+    void onCancelPower(CancelPowerEvent e);
+}

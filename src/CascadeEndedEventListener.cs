@@ -1,0 +1,4 @@
+public interface CascadeEndedEventListener : Listener
+{
+    void onCascadeEnded(CascadeEndedEvent e);
+}

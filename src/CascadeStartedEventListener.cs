@@ -1,0 +1,4 @@
+public interface CascadeStartedEventListener : Listener
+{
+    void onCascadeStarted(CascadeStartedEvent e);
+}

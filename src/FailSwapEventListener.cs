@@ -1,0 +1,4 @@
+public interface FailSwapEventListener : Listener
+{
+    void onFailSwap(FailSwapEvent e);
+}

@@ -1,0 +1,4 @@
+public interface GameLostEventListener : Listener
+{
+    void onGameLost(GameLostEvent e);
+}

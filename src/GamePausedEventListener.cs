@@ -1,0 +1,4 @@
+public interface GamePausedEventListener : Listener
+{
+    void onGamePaused(GamePausedEvent e);
+}

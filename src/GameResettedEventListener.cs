@@ -1,0 +1,4 @@
+public interface GameResettedEventListener : Listener
+{
+    void onGameResetted(GameResettedEvent e);
+}

@@ -1,0 +1,4 @@
+public interface GameStartedEventListener : Listener
+{
+    void onGameStarted(GameStartedEvent e);
+}

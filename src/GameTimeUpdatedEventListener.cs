@@ -1,0 +1,4 @@
+public interface GameTimeUpdatedEventListener : Listener
+{
+    void onGameTimeUpdated(GameTimeUpdatedEvent e);
+}

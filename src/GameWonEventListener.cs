@@ -1,0 +1,4 @@
+public interface GameWonEventListener : Listener
+{
+    void onGameWon(GameWonEvent e);
+}

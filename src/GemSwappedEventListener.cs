@@ -1,0 +1,4 @@
+public interface GemSwappedEventListener : Listener
+{
+    void onGemSwapped(GemSwappedEvent e);
+}

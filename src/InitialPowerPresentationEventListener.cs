@@ -1,0 +1,4 @@
+public interface InitialPowerPresentationEventListener : Listener
+{
+    void onInitialPowerPresentation(InitialPowerPresentationEvent e);
+}

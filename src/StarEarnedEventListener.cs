@@ -1,0 +1,4 @@
+public interface StarEarnedEventListener : Listener
+{
+    void onStarEarned(StarEarnedEvent e);
+}

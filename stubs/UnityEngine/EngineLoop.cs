@@ -32,13 +32,24 @@ namespace UnityEngine {
 		/// <summary>Called for each Debug.Log line; prints to the console unless replaced.</summary>
 		public static Action<LogType, string> log = (type, text) => Console.WriteLine((type == LogType.Log ? "" : type + ": ") + text);
 
+		/// <summary>
+		/// A prefab: an asset object outside the scene (inactive, so its scripts don't run, and kept
+		/// across scene loads) whose Instantiate clones are active scene objects.
+		/// </summary>
+		public static GameObject Prefab(string name) {
+			var go = new GameObject(name);
+			go.SetActive(false);
+			go.isAsset = go.keepOnLoad = true;
+			return go;
+		}
+
 		internal static IEnumerable<GameObject> Live() => objects.Where(g => !g.destroyed).ToArray();
 		internal static void Add(GameObject go) => objects.Add(go);
 
 		/// <summary>Destroys every object, coroutine and timer and resets the clock, for a fresh start.</summary>
 		public static void Reset() {
 			foreach (GameObject g in objects.ToArray()) if (g.transform.parent == null) DestroyNow(g);
-			objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear();
+			objects.Clear(); behaviours.Clear(); deferred.Clear(); building = false; coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear();
 			pendingScene = null; pendingAsync = null;
 			Time.Reset();
 			Input.Reset();
@@ -76,7 +87,28 @@ namespace UnityEngine {
 		internal static void Created(Component c) {
 			if (!(c is MonoBehaviour mb)) return;
 			behaviours.Add(mb);
-			if (mb.gameObject.activeInHierarchy) Wake(mb);
+			if (building) deferred.Add(mb);
+			else if (mb.gameObject.activeInHierarchy) Wake(mb);
+		}
+
+		static bool building;
+		static readonly List<MonoBehaviour> deferred = new List<MonoBehaviour>();
+
+		/// <summary>
+		/// Builds objects as a scene load does: every object and field is in place before the first
+		/// Awake and OnEnable run, in creation order.
+		/// </summary>
+		public static void BuildScene(Action build) {
+			bool outer = !building;
+			building = true;
+			try { build(); } finally {
+				if (outer) {
+					building = false;
+					MonoBehaviour[] wake = deferred.ToArray();
+					deferred.Clear();
+					foreach (MonoBehaviour mb in wake) if (!mb.destroyed && mb.gameObject.activeInHierarchy) Wake(mb);
+				}
+			}
 		}
 
 		static void Wake(MonoBehaviour mb) {
@@ -91,6 +123,7 @@ namespace UnityEngine {
 		}
 
 		internal static void ActiveChanged(GameObject go, bool nowActive) {
+			if (building) return;
 			foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToArray()) {
 				if (mb.destroyed) continue;
 				if (nowActive) Wake(mb);
@@ -278,7 +311,7 @@ namespace UnityEngine {
 			Application.loadedLevelName = name;
 			if (!sceneNames.Contains(name)) sceneNames.Add(name);
 			Debug.Log("[scene] " + name);
-			sceneBuilder?.Invoke(name);
+			BuildScene(() => sceneBuilder?.Invoke(name));
 		}
 
 		static void ProcessSceneLoad() {
@@ -332,7 +365,7 @@ namespace UnityEngine {
 			go.transform.localScale = src.transform.localScale;
 			map[src] = go;
 			map[src.transform] = go.transform;
-			if (!src.activeSelf) go.SetActive(false);
+			if (!src.activeSelf && !src.isAsset) go.SetActive(false);
 			foreach (Component c in src.components) {
 				if (c is Transform || c.destroyed) continue;
 				var copy = (Component)Activator.CreateInstance(c.GetType(), true);

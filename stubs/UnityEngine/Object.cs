@@ -78,7 +78,7 @@ namespace UnityEngine {
 
 	public sealed class GameObject : Object {
 		internal readonly List<Component> components = new List<Component>();
-		internal bool keepOnLoad;
+		internal bool keepOnLoad, isAsset;
 		bool _activeSelf = true;
 		public string tag = "Untagged";
 		public int layer;
@@ -395,9 +395,20 @@ namespace UnityEngine {
 	public class ScriptableObject : Object {
 		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
 		public static ScriptableObject CreateInstance(Type type) {
+			ScriptableObject so = Make(type);
+			so.Enable();
+			return so;
+		}
+
+		internal static ScriptableObject Make(Type type) {
 			var so = (ScriptableObject)Activator.CreateInstance(type, true);
 			Serialization.InitDefaults(so);
 			return so;
+		}
+
+		/// <summary>Awake and OnEnable, as Unity sends them once the asset is loaded.</summary>
+		internal void Enable() {
+			foreach (string m in new[] { "Awake", "OnEnable" }) EngineLoop.FindMethod(GetType(), m)?.Invoke(this, null);
 		}
 	}
 

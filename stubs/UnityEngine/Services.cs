@@ -338,13 +338,17 @@ namespace UnityEngine {
 			}
 			if (Placeholders.IsArt(type)) return Placeholders.Make(type, path);
 			string file = FindFile(path);
-			if (file == null) return null;
+			// Art and sound are not shipped; an untyped load of such a path (the scripts load sounds
+			// so) gets a blank clip.
+			if (file == null) return type == typeof(Object) ? Placeholders.Make(typeof(AudioClip), path) : null;
 			string key = file + "|" + type.FullName;
 			if (cache.TryGetValue(key, out Object cached) && cached) return cached;
 			Object result;
 			if (typeof(ScriptableObject).IsAssignableFrom(type) && type != typeof(ScriptableObject)) {
-				result = ScriptableObject.CreateInstance(type);
-				Serialization.FromJson(File.ReadAllText(file), result);
+				var so = ScriptableObject.Make(type);
+				Serialization.FromJson(File.ReadAllText(file), so);
+				so.Enable();
+				result = so;
 			} else if (type == typeof(Object) || type == typeof(TextAsset)) {
 				result = new TextAsset(File.ReadAllText(file));
 			} else return null;

@@ -1,0 +1,4 @@
+public interface AreaRotatedEventListener : Listener
+{
+    void onAreaRotated(AreaRotatedEvent e);
+}

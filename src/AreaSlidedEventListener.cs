@@ -1,0 +1,4 @@
+public interface AreaSlidedEventListener : Listener
+{
+    void onAreaSlided(AreaSlidedEvent e);
+}

@@ -1,0 +1,4 @@
+public interface BoardSpaceSwappedEventListener : Listener
+{
+    void onBoardSpaceSwapped(BoardSpaceSwappedEvent e);
+}

@@ -1,0 +1,4 @@
+public interface GemFallenOrCreatedEventListener : Listener
+{
+    void onGemFallenOrCreated(GemFallenOrCreatedEvent e);
+}

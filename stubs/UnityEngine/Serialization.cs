@@ -122,7 +122,9 @@ namespace UnityEngine {
 			if (t == typeof(Vector3)) { float[] v = Floats(e); return new Vector3(v[0], v[1], v.Length > 2 ? v[2] : 0); }
 			if (t == typeof(Color)) { float[] v = Floats(e); return new Color(v[0], v[1], v[2], v.Length > 3 ? v[3] : 1); }
 			if (t == typeof(AnimationCurve)) return new AnimationCurve(e.EnumerateArray().Select(k => { float[] v = Floats(k); return new Keyframe(v[0], v[1]); }).ToArray());
-			object o = existing ?? Activator.CreateInstance(t, true);
+			// As Unity's serializer, a class without a parameterless constructor is made without one.
+			object o = existing ?? (t.GetConstructor(All, null, Type.EmptyTypes, null) != null || t.IsValueType
+				? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t));
 			if (existing == null && !t.IsValueType) InitDefaults(o);
 			Fill(e, o);
 			return o;

@@ -50,7 +50,11 @@ namespace UnityEngine {
 		public static void LogError(object m) => EngineLoop.log(LogType.Error, Text(m));
 		public static void LogError(object m, Object context) => LogError(m);
 		public static void LogErrorFormat(string f, params object[] a) => LogError(string.Format(f, a));
-		public static void LogException(Exception e) => EngineLoop.log(LogType.Exception, e.ToString());
+		/// <summary>The exception and the first frames of its stack.</summary>
+		public static void LogException(Exception e) {
+			while (e is System.Reflection.TargetInvocationException && e.InnerException != null) e = e.InnerException;
+			EngineLoop.log(LogType.Exception, string.Join("\n", e.ToString().Split('\n').Take(4)).TrimEnd());
+		}
 		public static void LogException(Exception e, Object context) => LogException(e);
 		public static void DrawLine(Vector3 a, Vector3 b) { }
 		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }

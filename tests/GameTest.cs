@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts as the program does: its own data folder, an empty engine, the game's static
+/// state as at start, the host's scenes installed; the log is kept for the test to read.
+/// </summary>
+public abstract class GameTest : IDisposable {
+	readonly string dataPath = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+	protected readonly List<string> log = new List<string>();
+
+	protected GameTest() {
+		Directory.CreateDirectory(dataPath);
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
+		EngineLoop.Reset();
+		PlayerPrefs.Reload();
+		ResetStatics();
+		UnityEngine.Random.InitState(7);
+		EngineLoop.log = (type, text) => log.Add(type + ": " + text);
+		Scenes.Install();
+		Commands.settleSeconds = 1.5f;
+	}
+
+	public void Dispose() {
+		EngineLoop.Reset();
+		Directory.Delete(dataPath, true);
+	}
+
+	static Dictionary<FieldInfo, object> initial;
+
+	/// <summary>
+	/// As a new process: every static field back to the value it had when the program started
+	/// (empty collections and the game's own helper objects made anew). The achievements stay
+	/// registered, as the game registers them once a process, and go back to their first state.
+	/// </summary>
+	static void ResetStatics() {
+		const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+		var fields = new[] { typeof(GameController).Assembly, typeof(Scenes).Assembly }
+			.SelectMany(a => a.GetTypes()).Where(t => !t.IsGenericTypeDefinition && t != typeof(AchievementSystem))
+			.SelectMany(t => t.GetFields(flags)).Where(f => !f.IsLiteral && !f.IsInitOnly);
+		if (initial == null) {
+			initial = fields.ToDictionary(f => f, f => f.GetValue(null));
+			return;
+		}
+		foreach (var pair in initial) {
+			object v = pair.Value;
+			if (v is System.Collections.ICollection c && c.Count == 0 && !(v is Array)) v = Activator.CreateInstance(v.GetType());
+			else if (v != null && v.GetType().Assembly == typeof(GameController).Assembly && v.GetType().GetConstructor(Type.EmptyTypes) != null) v = Activator.CreateInstance(v.GetType());
+			pair.Key.SetValue(null, v);
+		}
+		AchievementSystem.setProvider(new AchievementProviderLocalStorage());
+		foreach (Achievement a in AchievementSystem.getAll()) { a.state = Achievement.State.Revealed; a.currentSteps = 0; }
+	}
+
+	protected IEnumerable<string> Errors => log.Where(l => l.StartsWith("Exception") || l.StartsWith("Error"));
+
+	protected void AssertNoErrors() => Xunit.Assert.Empty(Errors);
+
+	/// <summary>The running game's controller and board.</summary>
+	protected static GameController Game => MainGameScreen.gameController;
+
+	/// <summary>Opens a level the way the map does and runs until the game has started.</summary>
+	protected void Play(string location, int number) {
+		Scenes.PlayLevel(location, number);
+		EngineLoop.RunUntil(() => MainGameScreen.gameState == MainGameScreen.UIGameState.Playing, 300);
+		EngineLoop.RunSeconds(3);
+	}
+}

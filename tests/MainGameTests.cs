@@ -1,0 +1,18 @@
+using UnityEngine;
+using Xunit;
+
+public class MainGameTests : GameTest {
+	[Fact]
+	public void WinningANormalLevelShowsTheSummaryAndUnlocksTheNextLevel() {
+		Play("Nile Delta", 1);
+		Commands.Swipe(4, 3, "up");
+		EngineLoop.RunSeconds(4);
+
+		Assert.True(MainGameScreen.UIGameState.GameOver == MainGameScreen.gameState, string.Join("\n", log) + Game.currentBoard);
+		Assert.True(MainGameScreen.Instance.gameSummary.isRunning());
+		Assert.False(LevelManager.getLevelInfo("Nile Delta", 1).isLocked);
+		PlayerPrefs.Reload();
+		Assert.Contains("Nile Delta_1;False", PlayerPrefs.GetString("_profile0_levelInfo"));
+		AssertNoErrors();
+	}
+}

@@ -9,7 +9,12 @@
 //   swipe R C up|down|left|right   drag the gem at row R, column C one cell that way
 //   tap R C                        touch the board cell at row R, column C
 //   touch X Y | drag X Y X2 Y2     touch or drag at screen pixels
+//   tapobj NAME                    touch the screen point where the object named NAME is
+//   dragto NAME R C | dragto R C R2 C2   drag from that object, or from a cell, to the cell R C / R2 C2
 //   click NAME                     click the button on the object named NAME
+//   type NAME TEXT                 type TEXT into the input field on NAME and press Enter
+//   pick NAME OPTION               choose the option of the dropdown on NAME
+//   dragobj NAME X Y               press the UI element NAME and drag it to screen pixels X Y
 //   key NAME                       press a key (Escape, F9, ...)
 //   wait SECONDS                   let the game run
 //   board                          print the board again
@@ -26,11 +31,12 @@ static class Program {
 	static int Main(string[] args) {
 		Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 		Scenes.Install();
+		BootScene.StartStatsReceiverIfAsked();
 		string[] plain = args.Where(a => !a.StartsWith("-")).ToArray();
 		if (args.Length > 1 && args[0] == "-locale") plain = plain.Skip(1).ToArray();
 		if (plain.Length >= 3 && plain[0] == "MainGame") Scenes.PlayLevel(plain[1], int.Parse(plain[2]));
 		else EngineLoop.LoadScene(plain.Length > 0 ? plain[0] : Scenes.Names[0]);
-		EngineLoop.RunSeconds(3);
+		EngineLoop.RunSeconds(5);
 		PrintStatus();
 
 		string line;
@@ -61,8 +67,19 @@ static class Program {
 				string tiles = string.Concat(Enumerable.Range(0, gc.currentBoard.width).Select(c => TileCode(gc.currentBoard.getTile(r, c))));
 				Console.WriteLine("  " + r + ": " + rows[r] + " | " + tiles);
 			}
+			var enlarged = Enumerable.Range(0, UIBoard.instance.gems.Length)
+				.Where(i => UIBoard.instance.gems[i] != null && UIBoard.instance.gems[i].transform.localScale.x > 1.05f)
+				.Select(i => "(" + i / gc.currentBoard.width + "," + i % gc.currentBoard.width + ")").ToArray();
+			if (enlarged.Length > 0) Console.WriteLine("[view] gems drawn enlarged: " + string.Join(" ", enlarged));
 		} else {
 			Console.WriteLine("[scene] " + Application.loadedLevelName);
+			if (Application.loadedLevelName == "MapScreen" && MapScene.Status() != "") Console.WriteLine(MapScene.Status());
+		}
+		if (Application.loadedLevelName == "MainGame" && MainGameScene.TutorialText() is string tutorial) Console.WriteLine("[tutorial] " + tutorial);
+		if (Application.loadedLevelName == "HowToPlayTutorial" && HowToPlayScene.ShownPanel() is string panel) Console.WriteLine("[panel] " + panel);
+		GameObject screen = FEManager.Instance != null ? FEManager.Instance.m_CurrentScreen : null;
+		if (screen != null) {
+			Console.WriteLine("[screen] " + screen.name + ": " + string.Join(" | ", screen.GetComponentsInChildren<Text>().Select(t => t.text).Where(t => t != "")));
 		}
 	}
 
@@ -90,8 +107,13 @@ public static class Commands {
 			case "swipe": Swipe(int.Parse(w[1]), int.Parse(w[2]), w[3]); break;
 			case "tap": Tap(Cell(int.Parse(w[1]), int.Parse(w[2]))); break;
 			case "touch": Tap(new Vector2(F(w[1]), F(w[2]))); break;
+			case "tapobj": Tap(ScreenPointOf(string.Join(" ", w.Skip(1)))); break;
 			case "drag": Drag(new Vector2(F(w[1]), F(w[2])), new Vector2(F(w[3]), F(w[4]))); break;
-			case "click": Click(w[1]); break;
+			case "dragto": DragTo(w); break;
+			case "click": Click(w[1]); EngineLoop.RunSeconds(1.2f); return true;
+			case "type": Type(w[1], string.Join(" ", w.Skip(2))); break;
+			case "pick": Pick(w[1], string.Join(" ", w.Skip(2))); break;
+			case "dragobj": DragObject(w[1], new Vector2(F(w[2]), F(w[3]))); break;
 			case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); break;
 			case "wait": EngineLoop.RunSeconds(F(w[1])); return true;
 			case "board": return true;
@@ -105,6 +127,30 @@ public static class Commands {
 
 	/// <summary>The screen point of a board cell's centre.</summary>
 	public static Vector2 Cell(int row, int col) => Camera.main.WorldToScreenPoint(UIBoard.instance.GetPositionFor(row, col));
+
+	/// <summary>
+	/// The screen point of an active object's position, seen through the main camera, or through
+	/// the first other camera that has it on screen. Of several objects so named, the first drawn
+	/// (not scaled to nothing) and on screen.
+	/// </summary>
+	public static Vector2 ScreenPointOf(string name) {
+		Camera[] cameras = new[] { Camera.main }.Concat(UnityEngine.Object.FindObjectsOfType<Camera>().OrderByDescending(c => c.depth)).Where(c => c != null).ToArray();
+		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.name == name && g.transform.lossyScale.x != 0)) {
+			foreach (Camera cam in cameras) {
+				Vector3 p = cam.WorldToScreenPoint(go.transform.position);
+				if (p.z > 0 && p.x >= 0 && p.y >= 0 && p.x <= Screen.width && p.y <= Screen.height) return p;
+			}
+		}
+		throw new ArgumentException("no object named " + name + " on screen");
+	}
+
+	/// <summary>dragto NAME R C or dragto R C R2 C2: a drag from an object or a cell to a cell's centre.</summary>
+	static void DragTo(string[] w) {
+		bool fromCell = int.TryParse(w[1], out int row);
+		Vector2 from = fromCell ? Cell(row, int.Parse(w[2])) : ScreenPointOf(w[1]);
+		int to = fromCell ? 3 : 2;
+		Drag(from, Cell(int.Parse(w[to]), int.Parse(w[to + 1])));
+	}
 
 	public static void Swipe(int row, int col, string dir) {
 		Direction d = (Direction)Enum.Parse(typeof(Direction), dir, true);
@@ -130,11 +176,53 @@ public static class Commands {
 		EngineLoop.RunFrame();
 	}
 
-	/// <summary>Clicks the active button on the object with that name, as the pointer would.</summary>
+	/// <summary>Clicks the active button on the object with that name, as the pointer would; without a button, the object's other click handlers.</summary>
 	public static void Click(string name) {
 		Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name);
-		if (button == null) throw new ArgumentException("no active button named " + name);
-		button.OnPointerClick(new PointerEventData(EventSystem.current));
+		IPointerClickHandler[] others = button != null ? new IPointerClickHandler[] { button }
+			: GameObject.Find(name)?.GetComponents<IPointerClickHandler>().Where(h => !(h is Behaviour b) || b.enabled).ToArray();
+		if (others == null || others.Length == 0) throw new ArgumentException("no active button named " + name);
+		foreach (IPointerClickHandler h in others) h.OnPointerClick(new PointerEventData(EventSystem.current));
+	}
+
+	/// <summary>Types into the input field on the object (or under it) and presses Enter: the field's change and end-of-edit events.</summary>
+	public static void Type(string name, string text) {
+		InputField field = GameObject.Find(name)?.GetComponentInChildren<InputField>();
+		if (field == null) throw new ArgumentException("no active input field named " + name);
+		field.ActivateInputField();
+		field.text = text;
+		field.onEndEdit.Invoke(text);
+		field.DeactivateInputField();
+	}
+
+	/// <summary>Opens the dropdown on the object and chooses the option with that text.</summary>
+	public static void Pick(string name, string option) {
+		Dropdown dropdown = GameObject.Find(name)?.GetComponentInChildren<Dropdown>();
+		if (dropdown == null) throw new ArgumentException("no active dropdown named " + name);
+		int index = dropdown.options.FindIndex(o => o.text == option);
+		if (index < 0) throw new ArgumentException("no option " + option + " in " + name);
+		dropdown.value = index;
+	}
+
+	/// <summary>
+	/// Presses a UI element (a screen-space one: its position is in pixels), drags the pointer to
+	/// the point and releases it; the element's pointer-down and pointer-up handlers get the press
+	/// and the release, as the event system gives them.
+	/// </summary>
+	public static void DragObject(string name, Vector2 to) {
+		GameObject go = GameObject.Find(name);
+		if (go == null) throw new ArgumentException("no active object named " + name);
+		Vector2 from = go.transform.position;
+		InputFeed.Press(from);
+		foreach (IPointerDownHandler h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(new PointerEventData(EventSystem.current) { position = from });
+		EngineLoop.RunFrame();
+		for (int i = 1; i <= 4; i++) {
+			InputFeed.MoveTo(Vector2.Lerp(from, to, i / 4f));
+			EngineLoop.RunFrame();
+		}
+		InputFeed.Release();
+		foreach (IPointerUpHandler h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(new PointerEventData(EventSystem.current) { position = to });
+		EngineLoop.RunFrame();
 	}
 
 	public static void Key(KeyCode k) {

@@ -32,7 +32,8 @@ public abstract class GameTest : IDisposable {
 		Directory.Delete(dataPath, true);
 	}
 
-	static Dictionary<FieldInfo, object> initial;
+	/// <summary>Each static field's first value, and whether it was an empty collection then.</summary>
+	static Dictionary<FieldInfo, (object value, bool empty)> initial;
 
 	/// <summary>
 	/// As a new process: every static field back to the value it had when the program started
@@ -45,12 +46,15 @@ public abstract class GameTest : IDisposable {
 			.SelectMany(a => a.GetTypes()).Where(t => !t.IsGenericTypeDefinition && t != typeof(AchievementSystem))
 			.SelectMany(t => t.GetFields(flags)).Where(f => !f.IsLiteral && !f.IsInitOnly);
 		if (initial == null) {
-			initial = fields.ToDictionary(f => f, f => f.GetValue(null));
+			initial = fields.ToDictionary(f => f, f => {
+				object v = f.GetValue(null);
+				return (v, v is System.Collections.ICollection c && c.Count == 0 && !(v is Array));
+			});
 			return;
 		}
 		foreach (var pair in initial) {
-			object v = pair.Value;
-			if (v is System.Collections.ICollection c && c.Count == 0 && !(v is Array)) v = Activator.CreateInstance(v.GetType());
+			object v = pair.Value.value;
+			if (pair.Value.empty) v = Activator.CreateInstance(v.GetType());
 			else if (v != null && v.GetType().Assembly == typeof(GameController).Assembly && v.GetType().GetConstructor(Type.EmptyTypes) != null) v = Activator.CreateInstance(v.GetType());
 			pair.Key.SetValue(null, v);
 		}

@@ -8,7 +8,7 @@ public class MainGameTests : GameTest {
 		Commands.Swipe(4, 3, "up");
 		EngineLoop.RunSeconds(4);
 
-		Assert.True(MainGameScreen.UIGameState.GameOver == MainGameScreen.gameState, string.Join("\n", log) + Game.currentBoard);
+		Assert.Equal(MainGameScreen.UIGameState.GameOver, MainGameScreen.gameState);
 		Assert.True(MainGameScreen.Instance.gameSummary.isRunning());
 		Assert.False(LevelManager.getLevelInfo("Nile Delta", 1).isLocked);
 		PlayerPrefs.Reload();

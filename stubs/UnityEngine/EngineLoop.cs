@@ -55,6 +55,7 @@ namespace UnityEngine {
 			Input.Reset();
 			Application.loadedLevelName = "";
 			Resources.registered.Clear();
+			Resources.cache.Clear();
 		}
 
 		// ---------------------------------------------------------------- lifecycle

@@ -328,7 +328,7 @@ namespace UnityEngine {
 	public static class Resources {
 		/// <summary>Objects the host made for resource paths (prefabs), looked up before the folder.</summary>
 		internal static readonly Dictionary<string, Object> registered = new Dictionary<string, Object>();
-		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+		internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 		public static string folder => Path.Combine(AppContext.BaseDirectory, "Resources");
 
 		public static void Register(string path, Object obj) => registered[path] = obj;

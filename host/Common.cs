@@ -65,6 +65,8 @@ public static class Common {
 		foreach (string fx in new[] { "TileLockBreak", "TwinkleEffect", "LightningEffect", "Explode3x3", "ElectricArc", "FairyDustToPowerEffect", "GemMatchEffect", "BombFX", "CascadeGrammophone" }) {
 			GameObject go = Prefab("Prefabs/FX/" + fx, typeof(ParticleSystem));
 			go.AddComponent<ParticleFireForget>().m_ParticleSystem = go.GetComponent<ParticleSystem>();
+			if (fx == "FairyDustToPowerEffect") go.AddComponent<UIFairyDustToPower>();
+			if (fx == "CascadeGrammophone") go.Child("White Lines", typeof(ParticleSystem));
 			if (fx == "GemMatchEffect") {
 				go.Add<LightingParticlesColor>().handDefinedColors = new[] { new LightingParticlesColor.ParticleColor { type = GemType.Type1, color1 = Color.white, color2 = Color.white } };
 				foreach (string side in new[] { "LightningLeft", "LightningRight", "LightningUp", "LightningDown" }) go.Child(side).SetActive(false);
@@ -90,7 +92,13 @@ public static class Common {
 		uiTile.m_KeyedLock = keyedLock;
 
 		GameObject selector = Prefab("Prefabs/Board/BoardSelector");
-		selector.Add<UIBoardSelector>();
+		// No grid of position markers: the selector puts its root over the board's cell itself.
+		selector.Add<UIBoardSelector>().rootPosition = null;
+		foreach (string arrows in new[] { "RotatingArrows", "SlidingArrows" }) {
+			GameObject pair = selector.Child(arrows);
+			pair.Child("arrow1", typeof(SpriteRenderer));
+			pair.Child("arrow2", typeof(SpriteRenderer));
+		}
 
 		string[] gems = { "gem1", "gem2", "gem3", "gem4", "gem5", "gem6", "gem7", "key", "stopwatch", "gemMatch5", "gemMatchL", "gemMatchT", "gemMatchX" };
 		foreach (string name in gems) Gem("Prefabs/Gems/" + name);

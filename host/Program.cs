@@ -4,6 +4,9 @@
 //
 //   dotnet run --project host                      the game from its boot scene
 //   dotnet run --project host -- MainGame "Nile Delta" 1    one level straight away
+//   dotnet run --project host -- LevelSelectScreen "Nile Delta"    the older level selection of a location
+//   STATS_RECEIVER=PORT (0: a free one) starts the stats receiver, points ANALYTICS_URL at it and
+//   prints the rows the game posts; ANALYTICS_URL alone points the posts elsewhere on this machine.
 //
 // Typed commands, one per line (row and column count from 0, row 0 at the top):
 //   swipe R C up|down|left|right   drag the gem at row R, column C one cell that way
@@ -11,7 +14,7 @@
 //   touch X Y | drag X Y X2 Y2     touch or drag at screen pixels
 //   tapobj NAME                    touch the screen point where the object named NAME is
 //   dragto NAME R C | dragto R C R2 C2   drag from that object, or from a cell, to the cell R C / R2 C2
-//   click NAME                     click the button on the object named NAME
+//   click NAME                     click the button on the object named NAME (or PARENT/NAME)
 //   type NAME TEXT                 type TEXT into the input field on NAME and press Enter
 //   pick NAME OPTION               choose the option of the dropdown on NAME
 //   dragobj NAME X Y               press the UI element NAME and drag it to screen pixels X Y
@@ -35,6 +38,7 @@ static class Program {
 		string[] plain = args.Where(a => !a.StartsWith("-")).ToArray();
 		if (args.Length > 1 && args[0] == "-locale") plain = plain.Skip(1).ToArray();
 		if (plain.Length >= 3 && plain[0] == "MainGame") Scenes.PlayLevel(plain[1], int.Parse(plain[2]));
+		else if (plain.Length >= 1 && plain[0] == "LevelSelectScreen") OlderScenes.SelectLocation(plain.Length > 1 ? plain[1] : "Nile Delta");
 		else EngineLoop.LoadScene(plain.Length > 0 ? plain[0] : Scenes.Names[0]);
 		EngineLoop.RunSeconds(5);
 		PrintStatus();
@@ -61,7 +65,7 @@ static class Program {
 		if (Application.loadedLevelName == "MainGame" && gc != null && gc.currentBoard != null && MainGameScreen.Instance != null) {
 			Console.WriteLine("[board] " + MainGameScreen.currentLevel.location + " level " + (MainGameScreen.currentLevel.number + 1)
 				+ " (" + MainGameScreen.currentLevel.gameMode + ")  score " + GameController.player.currentPoints + "  moves " + gc.numMoves
-				+ "  time " + gc.timeElapsed.ToString("0.0") + "  state " + MainGameScreen.gameState);
+				+ "  time " + gc.timeElapsed.ToString("0.0") + "  stars " + GameController.player.currentStars + "  state " + MainGameScreen.gameState);
 			string[] rows = gc.currentBoard.ToString().TrimEnd('\n').Split('\n');
 			for (int r = 0; r < rows.Length; r++) {
 				string tiles = string.Concat(Enumerable.Range(0, gc.currentBoard.width).Select(c => TileCode(gc.currentBoard.getTile(r, c))));
@@ -73,7 +77,8 @@ static class Program {
 			if (enlarged.Length > 0) Console.WriteLine("[view] gems drawn enlarged: " + string.Join(" ", enlarged));
 		} else {
 			Console.WriteLine("[scene] " + Application.loadedLevelName);
-			if (Application.loadedLevelName == "MapScreen" && MapScene.Status() != "") Console.WriteLine(MapScene.Status());
+			string shown = Application.loadedLevelName == "MapScreen" ? MapScene.Status() : OlderScenes.Status(Application.loadedLevelName);
+			if (shown != "") Console.WriteLine(shown);
 		}
 		if (Application.loadedLevelName == "MainGame" && MainGameScene.TutorialText() is string tutorial) Console.WriteLine("[tutorial] " + tutorial);
 		if (Application.loadedLevelName == "HowToPlayTutorial" && HowToPlayScene.ShownPanel() is string panel) Console.WriteLine("[panel] " + panel);
@@ -138,7 +143,7 @@ public static class Commands {
 		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.name == name && g.transform.lossyScale.x != 0)) {
 			foreach (Camera cam in cameras) {
 				Vector3 p = cam.WorldToScreenPoint(go.transform.position);
-				if (p.z > 0 && p.x >= 0 && p.y >= 0 && p.x <= Screen.width && p.y <= Screen.height) return p;
+				if (p.x >= 0 && p.y >= 0 && p.x <= Screen.width && p.y <= Screen.height) return p;
 			}
 		}
 		throw new ArgumentException("no object named " + name + " on screen");
@@ -178,17 +183,27 @@ public static class Commands {
 
 	/// <summary>Clicks the active button on the object with that name, as the pointer would; without a button, the object's other click handlers.</summary>
 	public static void Click(string name) {
-		Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name);
+		Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => IsNamed(b.gameObject, name));
 		IPointerClickHandler[] others = button != null ? new IPointerClickHandler[] { button }
 			: GameObject.Find(name)?.GetComponents<IPointerClickHandler>().Where(h => !(h is Behaviour b) || b.enabled).ToArray();
 		if (others == null || others.Length == 0) throw new ArgumentException("no active button named " + name);
 		foreach (IPointerClickHandler h in others) h.OnPointerClick(new PointerEventData(EventSystem.current));
 	}
 
+	/// <summary>Whether the object has that name; "A/B" names an object B whose parent is A.</summary>
+	static bool IsNamed(GameObject go, string name) {
+		string[] parts = name.Split('/');
+		for (int i = parts.Length - 1; i >= 0; i--) {
+			if (go == null || go.name != parts[i]) return false;
+			go = go.transform.parent?.gameObject;
+		}
+		return true;
+	}
+
 	/// <summary>Types into the input field on the object (or under it) and presses Enter: the field's change and end-of-edit events.</summary>
 	public static void Type(string name, string text) {
 		InputField field = GameObject.Find(name)?.GetComponentInChildren<InputField>();
-		if (field == null) throw new ArgumentException("no active input field named " + name);
+		if (field == null || !field.interactable) throw new ArgumentException("no active input field named " + name);
 		field.ActivateInputField();
 		field.text = text;
 		field.onEndEdit.Invoke(text);
@@ -198,7 +213,7 @@ public static class Commands {
 	/// <summary>Opens the dropdown on the object and chooses the option with that text.</summary>
 	public static void Pick(string name, string option) {
 		Dropdown dropdown = GameObject.Find(name)?.GetComponentInChildren<Dropdown>();
-		if (dropdown == null) throw new ArgumentException("no active dropdown named " + name);
+		if (dropdown == null || !dropdown.interactable) throw new ArgumentException("no active dropdown named " + name + " that takes a choice");
 		int index = dropdown.options.FindIndex(o => o.text == option);
 		if (index < 0) throw new ArgumentException("no option " + option + " in " + name);
 		dropdown.value = index;

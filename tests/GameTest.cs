@@ -64,7 +64,7 @@ public abstract class GameTest : IDisposable {
 
 	protected IEnumerable<string> Errors => log.Where(l => l.StartsWith("Exception") || l.StartsWith("Error"));
 
-	protected void AssertNoErrors() => Xunit.Assert.Empty(Errors);
+	protected void AssertNoErrors() => Xunit.Assert.True(!Errors.Any(), string.Join("\n", Errors.Distinct()));
 
 	/// <summary>The running game's controller and board.</summary>
 	protected static GameController Game => MainGameScreen.gameController;
@@ -72,7 +72,28 @@ public abstract class GameTest : IDisposable {
 	/// <summary>Opens a level the way the map does and runs until the game has started.</summary>
 	protected void Play(string location, int number) {
 		Scenes.PlayLevel(location, number);
-		EngineLoop.RunUntil(() => MainGameScreen.gameState == MainGameScreen.UIGameState.Playing, 300);
-		EngineLoop.RunSeconds(3);
+		WaitForStart();
 	}
+
+	/// <summary>Opens a level written for the test in place of a location's level.</summary>
+	protected void Play(string[] gems, string[] tiles, object properties, string location = "Nile Delta", int number = 1) {
+		Common.Prefabs();
+		LevelManager.setGamePlayProperties(SceneKit.Settings<GamePlayProperties>("GamePlayProperties"));
+		LevelManager.load();
+		Level level = Level.parse(TestLevels.Json(gems, tiles, properties));
+		level.location = location;
+		level.number = number - 1;
+		MainGameScreen.currentLevel = level;
+		EngineLoop.LoadScene("MainGame");
+		WaitForStart();
+	}
+
+	/// <summary>As the host does after a scene load: the board comes in and the game starts.</summary>
+	protected static void WaitForStart() => EngineLoop.RunSeconds(5);
+
+	/// <summary>Types one line of host input (and lets the game settle as the host does).</summary>
+	protected static void Do(string line) => Xunit.Assert.True(Commands.Run(line.Split(' ')), line);
+
+	/// <summary>The view shows what the model holds.</summary>
+	protected static void AssertViewMatchesModel() => Xunit.Assert.Equal(Game.currentBoard.ToString(), UIBoard.instance.ToString());
 }

@@ -4,13 +4,13 @@ using System.Text.Json;
 
 /// <summary>
 /// Levels written for a test in the tile-map JSON that Level.parse reads. A board is eight rows of
-/// eight characters: gems '1'..'7' (gem1..gem7), 'k' key, ' ' none; tiles 'o' to clear, '.' cleared,
+/// eight characters: gems '1'..'7' (gem1..gem7), 'k' key, 's' stopwatch, ' ' none; tiles 'o' to clear, '.' cleared,
 /// 'E' empty, 'K' keyed lock.
 /// </summary>
 static class TestLevels {
 	static readonly Dictionary<char, string> names = new Dictionary<char, string> {
 		['o'] = "", ['.'] = "tileDim", ['E'] = "tileEmpty", ['K'] = "tileKeyedLock", ['k'] = "key", [' '] = "",
-		['1'] = "gem1", ['2'] = "gem2", ['3'] = "gem3", ['4'] = "gem4", ['5'] = "gem5", ['6'] = "gem6", ['7'] = "gem7",
+		['s'] = "stopwatch", ['1'] = "gem1", ['2'] = "gem2", ['3'] = "gem3", ['4'] = "gem4", ['5'] = "gem5", ['6'] = "gem6", ['7'] = "gem7",
 	};
 
 	public static string Json(string[] gems, string[] tiles, object properties) {

@@ -167,6 +167,51 @@ public class RulesTests : GameTest, AwaitingAnimationCompletedEventListener, Fai
 		Assert.NotSame(struck, gc.currentBoard.getGem(7, 7));
 	}
 
+	[Fact]
+	public void LevelProgressIsKeptPerProfileAndADeletedProfileStartsAgain() {
+		UseSettings();
+		LevelManager.load();
+		LevelInfo won = LevelManager.getLevelInfo("Nile Delta", 0);
+		won.numStars = 2;
+		LevelManager.updateLevelInfo(won);
+		LevelManager.unlockLevel("Nile Delta", 1);
+		LevelManager.save();
+		Profiles.setProfileName(0, "Ada");
+
+		Profiles.setActiveSlot(1);
+		Assert.True(LevelManager.getLevelInfo("Nile Delta", 1).isLocked);
+
+		PlayerPrefs.Reload();
+		Profiles.setActiveSlot(0);
+		Assert.Equal("Ada", Profiles.getCurrentProfileName());
+		Assert.False(LevelManager.getLevelInfo("Nile Delta", 1).isLocked);
+		Assert.Equal(2, LevelManager.getLevelInfo("Nile Delta", 0).numStars);
+
+		Profiles.deleteSlotContents(0);
+		Profiles.setActiveSlot(0);
+		Assert.True(LevelManager.getLevelInfo("Nile Delta", 1).isLocked);
+		Assert.Equal("Jackie", Profiles.getCurrentProfileName());
+	}
+
+	[Fact]
+	public void AnUnlockedAchievementIsStoredAndComesBackForItsProfileOnly() {
+		UseSettings();
+		AchievementSystem.loadCodeStaticAchievements();
+		AchievementSystem.unlock(ProviderIds.TripleMatch);
+		Assert.True(AchievementSystem.get(ProviderIds.TripleMatch).isUnlocked);
+
+		Profiles.setActiveSlot(1);
+		Assert.False(AchievementSystem.get(ProviderIds.TripleMatch).isUnlocked);
+		Profiles.setActiveSlot(0);
+		Assert.True(AchievementSystem.get(ProviderIds.TripleMatch).isUnlocked);
+	}
+
+	static void UseSettings() {
+		GamePlayProperties props = SceneKit.Settings<GamePlayProperties>("GamePlayProperties");
+		LevelManager.setGamePlayProperties(props);
+		PowerManager.setGamePlayProperties(props);
+	}
+
 	readonly List<FailSwapEvent> missed = new List<FailSwapEvent>();
 	readonly List<int> scored = new List<int>();
 	readonly List<PowerType> finished = new List<PowerType>();

@@ -108,6 +108,9 @@ public static class Common {
 	static void Gem(string path) {
 		GameObject gem = Prefab(path);
 		UIGem ui = gem.Add<UIGem>();
+		// The gem the prefab is (the board sets it again on each copy; the store's demo board does not).
+		string name = System.IO.Path.GetFileName(path);
+		ui.type = name.StartsWith("gemMatch") ? (GemType)Enum.Parse(typeof(GemType), "PowerGem" + name.Substring(3).Replace("4_", "4Type")) : name.fromString();
 		ui.m_BombFXPrefab = (GameObject)Resources.Load("Prefabs/FX/BombFX", typeof(GameObject));
 		gem.Child("polySurface6", typeof(MeshRenderer));
 		if (path.EndsWith("key")) {

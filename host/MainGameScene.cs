@@ -107,7 +107,7 @@ public static class MainGameScene {
 		screen.gameSummary.lightRaysBehindCards.Child("Rays_2");
 		screen.gameSummary.lightRaysBehindCards.Child("Rays_3");
 
-		//TMPOFF Tutorials(screen, canvas);
+		Tutorials(screen, canvas);
 	}
 
 	/// <summary>

@@ -5,8 +5,8 @@
 //   dotnet run --project host                      the game from its boot scene
 //   dotnet run --project host -- MainGame "Nile Delta" 1    one level straight away
 //   dotnet run --project host -- LevelSelectScreen "Nile Delta"    the older level selection of a location
-//   STATS_RECEIVER=PORT (0: a free one) starts the stats receiver, points ANALYTICS_URL at it and
-//   prints the rows the game posts; ANALYTICS_URL alone points the posts elsewhere on this machine.
+//   The stats receiver listens on 127.0.0.1 (STATS_RECEIVER=PORT picks its port), the game's posts
+//   go to it and the host prints the rows; ANALYTICS_URL points the posts elsewhere instead.
 //
 // Typed commands, one per line (row and column count from 0, row 0 at the top):
 //   swipe R C up|down|left|right   drag the gem at row R, column C one cell that way
@@ -66,6 +66,9 @@ static class Program {
 			Console.WriteLine("[board] " + MainGameScreen.currentLevel.location + " level " + (MainGameScreen.currentLevel.number + 1)
 				+ " (" + MainGameScreen.currentLevel.gameMode + ")  score " + GameController.player.currentPoints + "  moves " + gc.numMoves
 				+ "  time " + gc.timeElapsed.ToString("0.0") + "  stars " + GameController.player.currentStars + "  state " + MainGameScreen.gameState);
+			if (gc.currentBoard.getPowers().Count > 0) {
+				Console.WriteLine("[powers] " + string.Join("  ", gc.currentBoard.getPowers().Values.Select(p => p.type + " " + Mathf.RoundToInt(p.progress * 100) + "%")));
+			}
 			string[] rows = gc.currentBoard.ToString().TrimEnd('\n').Split('\n');
 			for (int r = 0; r < rows.Length; r++) {
 				string tiles = string.Concat(Enumerable.Range(0, gc.currentBoard.width).Select(c => TileCode(gc.currentBoard.getTile(r, c))));
@@ -79,6 +82,7 @@ static class Program {
 			Console.WriteLine("[scene] " + Application.loadedLevelName);
 			string shown = Application.loadedLevelName == "MapScreen" ? MapScene.Status() : OlderScenes.Status(Application.loadedLevelName);
 			if (shown != "") Console.WriteLine(shown);
+			if (Application.loadedLevelName == "MapScreen" && StorePanel.Status() is string store && store != "") Console.WriteLine(store);
 		}
 		if (Application.loadedLevelName == "MainGame" && MainGameScene.TutorialText() is string tutorial) Console.WriteLine("[tutorial] " + tutorial);
 		if (Application.loadedLevelName == "HowToPlayTutorial" && HowToPlayScene.ShownPanel() is string panel) Console.WriteLine("[panel] " + panel);
@@ -221,8 +225,8 @@ public static class Commands {
 
 	/// <summary>
 	/// Presses a UI element (a screen-space one: its position is in pixels), drags the pointer to
-	/// the point and releases it; the element's pointer-down and pointer-up handlers get the press
-	/// and the release, as the event system gives them.
+	/// the point and releases it; the element's pointer-down, drag and pointer-up handlers get the
+	/// press, the moves and the release, as the event system gives them.
 	/// </summary>
 	public static void DragObject(string name, Vector2 to) {
 		GameObject go = GameObject.Find(name);
@@ -230,13 +234,17 @@ public static class Commands {
 		Vector2 from = go.transform.position;
 		InputFeed.Press(from);
 		foreach (IPointerDownHandler h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(new PointerEventData(EventSystem.current) { position = from });
+		foreach (IBeginDragHandler h in go.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(new PointerEventData(EventSystem.current) { position = from });
 		EngineLoop.RunFrame();
 		for (int i = 1; i <= 4; i++) {
-			InputFeed.MoveTo(Vector2.Lerp(from, to, i / 4f));
+			Vector2 at = Vector2.Lerp(from, to, i / 4f);
+			InputFeed.MoveTo(at);
+			foreach (IDragHandler h in go.GetComponents<IDragHandler>()) h.OnDrag(new PointerEventData(EventSystem.current) { position = at });
 			EngineLoop.RunFrame();
 		}
 		InputFeed.Release();
 		foreach (IPointerUpHandler h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(new PointerEventData(EventSystem.current) { position = to });
+		foreach (IEndDragHandler h in go.GetComponents<IEndDragHandler>()) h.OnEndDrag(new PointerEventData(EventSystem.current) { position = to });
 		EngineLoop.RunFrame();
 	}
 

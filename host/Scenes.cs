@@ -27,6 +27,7 @@ public static class Scenes {
 				OlderScenes.Build(name); break;
 			default: Debug.LogError("[host] no scene named " + name); break;
 		}
+		SceneExtras.Build(name);
 	}
 
 	/// <summary>Picks a level the way the map does and opens the "MainGame" scene with it.</summary>

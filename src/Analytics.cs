@@ -34,7 +34,12 @@ public class Analytics {
     /// is needed and keeps it.
     /// </summary>
     private static string id = string.Empty;
-    private static string serverURL = "http://stats.example/analytics.php";
+    /// <summary>
+    /// The ANALYTICS_URL setting, read at each post, points the posts at another stats server.
+    /// </summary>
+    private static string serverURL {
+        get { return Environment.GetEnvironmentVariable("ANALYTICS_URL") ?? "http://stats.example/analytics.php"; }
+    }
     private static string gameStatFilePrefix = "gamestats_v6";
     private static string systemInfoFilePrefix = "systeminfo_v6";
 

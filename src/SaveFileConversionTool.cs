@@ -78,8 +78,7 @@ public class SaveFileConversionTool : MonoBehaviour {
 			"_lockVenice"
 		};
 
-		// - delete everything except quality
-		PlayerPrefs.DeleteAll();
+		// - keep quality
 		PlayerPrefs.SetInt("_quality", PlayerPrefs.GetInt("_quality", 0));
 		
 		// - set ALL of the ints to _profile0_X
@@ -106,11 +105,12 @@ public class SaveFileConversionTool : MonoBehaviour {
 		
 		// - set the version of the savefile
 		PlayerPrefs.SetString("_ver", "2015-11-27 15:26");
+
+		// - delete all old keys
+		keys1.forEach(key => PlayerPrefs.DeleteKey(key));
+		keys2.forEach(key => PlayerPrefs.DeleteKey(key));
 		
 		// - save stuff to drive
 		PlayerPrefs.Save();
-
-		// - delete all old Regestry
-		PlayerPrefs.DeleteAll();
 	}
 }

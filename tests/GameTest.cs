@@ -18,6 +18,8 @@ public abstract class GameTest : IDisposable {
 	protected GameTest() {
 		Directory.CreateDirectory(dataPath);
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
+		// The game's stats posts go to a port on this machine where nothing listens.
+		Environment.SetEnvironmentVariable("ANALYTICS_URL", "http://127.0.0.1:9/analytics.php");
 		EngineLoop.Reset();
 		PlayerPrefs.Reload();
 		ResetStatics();

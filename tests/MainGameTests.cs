@@ -154,6 +154,21 @@ public class MainGameTests : GameTest {
 	}
 
 	[Fact]
+	public void TheLoadoutLetsThePlayerPickThePowersToPlayWith() {
+		foreach (string power in new[] { "hammer", "frenzy", "sliderow", "slidecolumn", "slidepuzzle", "rotate2" }) PowerManager.unlockPower(power);
+		PowerManager.save();
+		Scenes.PlayLevel("Nile Delta", 1);
+		EngineLoop.RunSeconds(3);
+		Assert.Equal(MainGameScreen.UIGameState.LoadoutSelection, MainGameScreen.gameState);
+		Assert.True(MainGameScreen.Instance.uiLoadoutPanel.activeSelf);
+		foreach (string power in new[] { "Frenzy", "SlideRow", "SlideColumn", "SlidePuzzle" }) Do("tapobj " + power);
+		Do("click StartGameButton");
+		EngineLoop.RunSeconds(3);
+		Assert.Equal(MainGameScreen.UIGameState.Playing, MainGameScreen.gameState);
+		Assert.Equal(new[] { PowerType.SlideRow, PowerType.SlideColumn, PowerType.SlidePuzzle, PowerType.Frenzy }.OrderBy(p => p), Game.currentBoard.getPowers().Keys.OrderBy(p => p));
+	}
+
+	[Fact]
 	public void ThePauseMenuResumesRestartsAndQuits() {
 		Play("Nile Delta", 1);
 		Do("key Escape");

@@ -102,16 +102,16 @@ public class Profiles
 		PlayerPrefs.DeleteKey("_profile" + slotIndex + "_lastLocation");
 		
 		//free gems will have to be unlocked again
-		SpecialGemUnlockingSystem.lockSpecialGem(GemType.PowerGemMatch4Type1);
-		SpecialGemUnlockingSystem.lockSpecialGem(GemType.PowerGemMatch4Type2);
-		SpecialGemUnlockingSystem.lockSpecialGem(GemType.PowerGemMatch4Type3);
-		SpecialGemUnlockingSystem.lockSpecialGem(GemType.PowerGemMatch4Type4);
-		SpecialGemUnlockingSystem.lockSpecialGem(GemType.PowerGemMatch4Type5);
-		SpecialGemUnlockingSystem.lockSpecialGem(GemType.PowerGemMatch4Type6);
-		SpecialGemUnlockingSystem.lockSpecialGem(GemType.PowerGemMatch5);
-		SpecialGemUnlockingSystem.lockSpecialGem(GemType.PowerGemMatchL);
-		SpecialGemUnlockingSystem.lockSpecialGem(GemType.PowerGemMatchT);
-		SpecialGemUnlockingSystem.lockSpecialGem(GemType.PowerGemMatchX);
+		PlayerPrefs.DeleteKey("_profile" + slotIndex + "_" + GemType.PowerGemMatch4Type1);
+		PlayerPrefs.DeleteKey("_profile" + slotIndex + "_" + GemType.PowerGemMatch4Type2);
+		PlayerPrefs.DeleteKey("_profile" + slotIndex + "_" + GemType.PowerGemMatch4Type3);
+		PlayerPrefs.DeleteKey("_profile" + slotIndex + "_" + GemType.PowerGemMatch4Type4);
+		PlayerPrefs.DeleteKey("_profile" + slotIndex + "_" + GemType.PowerGemMatch4Type5);
+		PlayerPrefs.DeleteKey("_profile" + slotIndex + "_" + GemType.PowerGemMatch4Type6);
+		PlayerPrefs.DeleteKey("_profile" + slotIndex + "_" + GemType.PowerGemMatch5);
+		PlayerPrefs.DeleteKey("_profile" + slotIndex + "_" + GemType.PowerGemMatchL);
+		PlayerPrefs.DeleteKey("_profile" + slotIndex + "_" + GemType.PowerGemMatchT);
+		PlayerPrefs.DeleteKey("_profile" + slotIndex + "_" + GemType.PowerGemMatchX);
 		
 		//save changes made to PlayerPrefs
 		PlayerPrefs.Save();

@@ -34,13 +34,18 @@ public abstract class GameTest : IDisposable {
 		Directory.Delete(dataPath, true);
 	}
 
-	/// <summary>Each static field's first value, and whether it was an empty collection then.</summary>
-	static Dictionary<FieldInfo, (object value, bool empty)> initial;
+	/// <summary>Each static field's first value; collections as a copy of their first contents.</summary>
+	static Dictionary<FieldInfo, object> initial;
+
+	static object Copy(object v) => v is Array a ? a.Clone()
+		: v is System.Collections.ICollection && v.GetType().IsGenericType ? Activator.CreateInstance(v.GetType(), v)
+		: v;
 
 	/// <summary>
 	/// As a new process: every static field back to the value it had when the program started
-	/// (empty collections and the game's own helper objects made anew). The achievements stay
-	/// registered, as the game registers them once a process, and go back to their first state.
+	/// (collections and the game's own helper objects made anew), and the saved profiles read as
+	/// Profiles' static constructor reads them. The achievements stay registered, as the game
+	/// registers them once a process, and go back to their first state.
 	/// </summary>
 	static void ResetStatics() {
 		const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -48,20 +53,26 @@ public abstract class GameTest : IDisposable {
 			.SelectMany(a => a.GetTypes()).Where(t => !t.IsGenericTypeDefinition && t != typeof(AchievementSystem))
 			.SelectMany(t => t.GetFields(flags)).Where(f => !f.IsLiteral && !f.IsInitOnly);
 		if (initial == null) {
-			initial = fields.ToDictionary(f => f, f => {
-				object v = f.GetValue(null);
-				return (v, v is System.Collections.ICollection c && c.Count == 0 && !(v is Array));
-			});
+			initial = fields.ToDictionary(f => f, f => Copy(f.GetValue(null)));
 			return;
 		}
 		foreach (var pair in initial) {
-			object v = pair.Value.value;
-			if (pair.Value.empty) v = Activator.CreateInstance(v.GetType());
-			else if (v != null && v.GetType().Assembly == typeof(GameController).Assembly && v.GetType().GetConstructor(Type.EmptyTypes) != null) v = Activator.CreateInstance(v.GetType());
+			object v = Copy(pair.Value);
+			if (v != null && v.GetType().Assembly == typeof(GameController).Assembly && v.GetType().GetConstructor(Type.EmptyTypes) != null) v = Activator.CreateInstance(v.GetType());
 			pair.Key.SetValue(null, v);
 		}
+		typeof(Profiles).GetMethod("loadProfiles", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
 		AchievementSystem.setProvider(new AchievementProviderLocalStorage());
 		foreach (Achievement a in AchievementSystem.getAll()) { a.state = Achievement.State.Revealed; a.currentSteps = 0; }
+	}
+
+	/// <summary>The program quits (saving its PlayerPrefs, as Unity does) and starts again on the same saved data.</summary>
+	protected static void Restart() {
+		PlayerPrefs.Save();
+		EngineLoop.Reset();
+		PlayerPrefs.Reload();
+		ResetStatics();
+		Scenes.Install();
 	}
 
 	protected IEnumerable<string> Errors => log.Where(l => l.StartsWith("Exception") || l.StartsWith("Error"));

@@ -26,14 +26,6 @@ public class StartTests : GameTest, IDisposable {
 		EngineLoop.RunSeconds(seconds);
 	}
 
-	/// <summary>The program started again on the same saved data.</summary>
-	void Restart() {
-		EngineLoop.Reset();
-		PlayerPrefs.Reload();
-		typeof(GameTest).GetMethod("ResetStatics", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, null);
-		Scenes.Install();
-	}
-
 	IEnumerable<string> ErrorsBefore(string scene) => Errors.Where(e => log.IndexOf(e) < log.IndexOf("Log: [scene] " + scene));
 
 	[Fact]

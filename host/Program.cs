@@ -19,6 +19,7 @@
 //   pick NAME OPTION               choose the option of the dropdown on NAME
 //   dragobj NAME X Y               press the UI element NAME and drag it to screen pixels X Y
 //   key NAME                       press a key (Escape, F9, ...)
+//   gui TEXT                       click the on-screen GUI button or toggle whose label holds TEXT
 //   wait SECONDS                   let the game run
 //   board                          print the board again
 //   quit
@@ -86,6 +87,7 @@ static class Program {
 		}
 		if (Application.loadedLevelName == "MainGame" && MainGameScene.TutorialText() is string tutorial) Console.WriteLine("[tutorial] " + tutorial);
 		if (Application.loadedLevelName == "HowToPlayTutorial" && HowToPlayScene.ShownPanel() is string panel) Console.WriteLine("[panel] " + panel);
+		if (GUI.controls.Count > 0) Console.WriteLine("[gui] " + string.Join(" | ", GUI.controls));
 		GameObject screen = FEManager.Instance != null ? FEManager.Instance.m_CurrentScreen : null;
 		if (screen != null) {
 			Console.WriteLine("[screen] " + screen.name + ": " + string.Join(" | ", screen.GetComponentsInChildren<Text>().Select(t => t.text).Where(t => t != "")));
@@ -124,6 +126,7 @@ public static class Commands {
 			case "pick": Pick(w[1], string.Join(" ", w.Skip(2))); break;
 			case "dragobj": DragObject(w[1], new Vector2(F(w[2]), F(w[3]))); break;
 			case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); break;
+			case "gui": Gui(string.Join(" ", w.Skip(1))); break;
 			case "wait": EngineLoop.RunSeconds(F(w[1])); return true;
 			case "board": return true;
 			default: return false;
@@ -246,6 +249,15 @@ public static class Commands {
 		foreach (IPointerUpHandler h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(new PointerEventData(EventSystem.current) { position = to });
 		foreach (IEndDragHandler h in go.GetComponents<IEndDragHandler>()) h.OnEndDrag(new PointerEventData(EventSystem.current) { position = to });
 		EngineLoop.RunFrame();
+	}
+
+	/// <summary>Clicks the GUI button or toggle the last frame drew with a label holding the text.</summary>
+	public static void Gui(string text) {
+		string label = GUI.controls.FirstOrDefault(c => c.Contains(text));
+		if (label == null) throw new ArgumentException("no GUI control labelled " + text);
+		GUI.clickedLabel = label;
+		EngineLoop.RunFrame();
+		GUI.clickedLabel = null;
 	}
 
 	public static void Key(KeyCode k) {

@@ -40,7 +40,15 @@ namespace UnityEngine {
 		public static GUISkin skin { get; } = new GUISkin();
 		/// <summary>Set by the host: the label of the button or toggle the next OnGUI pass reports as clicked.</summary>
 		public static string clickedLabel;
+
+		static readonly List<string> drawn = new List<string>();
+		static int drawnFrame = -1;
+		/// <summary>The labels of the buttons and toggles the last OnGUI pass drew, for the host to show and name.</summary>
+		public static IReadOnlyList<string> controls => drawnFrame == Time.frameCount ? drawn.ToArray() : new string[0];
+
 		static bool Clicked(string text) {
+			if (drawnFrame != Time.frameCount) { drawn.Clear(); drawnFrame = Time.frameCount; }
+			if (text != null) drawn.Add(text);
 			if (clickedLabel == null || text == null || !text.StartsWith(clickedLabel)) return false;
 			clickedLabel = null;
 			return true;

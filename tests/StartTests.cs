@@ -37,7 +37,8 @@ public class StartTests : GameTest, IDisposable {
 		Assert.False(start.shadersToWarmUpLQ.isWarmedUp);
 		Assert.Equal((1920, 1080), (PlayerPrefs.GetInt("sw"), PlayerPrefs.GetInt("sh")));
 		Assert.Equal("StartScreen", Application.loadedLevelName);
-		EngineLoop.RunSeconds(2.5f);
+		// The intro movie (2 s), then the 3 s timer.
+		EngineLoop.RunSeconds(4.5f);
 		Assert.Equal("HowToPlayTutorial", Application.loadedLevelName);
 
 		Restart();
@@ -63,8 +64,9 @@ public class StartTests : GameTest, IDisposable {
 			Assert.NotSame(logo, first);
 			EngineLoop.RunSeconds(3.6f);
 			Assert.NotSame(first, splash.sprite);
-			// Two high-quality splashes of 3.5 s, then the 3 s timer: the low-quality one is not shown.
-			EngineLoop.RunSeconds(6.2f);
+			// Two high-quality splashes of 3.5 s, the intro movie of 2 s, then the 3 s timer: the
+			// low-quality one is not shown.
+			EngineLoop.RunSeconds(8.2f);
 			Assert.Equal("StartScreen", Application.loadedLevelName);
 			EngineLoop.RunSeconds(0.4f);
 			Assert.Equal("HowToPlayTutorial", Application.loadedLevelName);
@@ -103,7 +105,7 @@ public class StartTests : GameTest, IDisposable {
 		Assert.StartsWith("Jackie@;@", PlayerPrefs.GetString("_profiles"));
 		Assert.DoesNotContain(new[] { "unlockedPowers", "default_player", "_lastLocation", "tutorialAlreadyShown", "_lockCairo" }, PlayerPrefs.HasKey);
 
-		EngineLoop.RunSeconds(3.5f);
+		EngineLoop.RunSeconds(5.5f);
 		Assert.Equal("MapScreen", Application.loadedLevelName);
 		Assert.Equal("Laguna Veneta", MapScreen.currentLocation);
 		Assert.True(!ErrorsBefore("MapScreen").Any(), string.Join("\n", log));
@@ -123,10 +125,10 @@ public class StartTests : GameTest, IDisposable {
 
 	[Fact]
 	public void TheIntroMoviePlaysToItsEndOrUntilAClickThenShowsTheLogo() {
+		// StartScreen shows the movie's canvas at its first frame when there are no splashes.
 		Boot(0);
-		// As StartScreen does on Windows once the splashes are over.
+		EngineLoop.RunFrame();
 		GameObject canvas = UnityEngine.Object.FindObjectOfType<StartScreen>().videoCanvasWindows;
-		canvas.SetActive(true);
 		IntroMoviePlayer player = canvas.GetComponentInChildren<IntroMoviePlayer>();
 		GameObject logo = canvas.transform.Find("AfterMovie").gameObject;
 		EngineLoop.RunSeconds(1.5f);
@@ -139,8 +141,8 @@ public class StartTests : GameTest, IDisposable {
 
 		Restart();
 		Boot(0);
+		EngineLoop.RunFrame();
 		canvas = UnityEngine.Object.FindObjectOfType<StartScreen>().videoCanvasWindows;
-		canvas.SetActive(true);
 		player = canvas.GetComponentInChildren<IntroMoviePlayer>();
 		EngineLoop.RunSeconds(0.5f);
 		InputFeed.Press(new Vector2(500, 400));
@@ -152,12 +154,12 @@ public class StartTests : GameTest, IDisposable {
 
 	[Fact]
 	public void ANewProfileIsSentToHowToPlayOnceAndToTheMapFromThenOn() {
-		Boot(3.5f);
+		Boot(5.5f);
 		Assert.Equal(new[] { "StartScreen", "MainGame", "HowToPlayTutorial" }, log.Where(l => l.StartsWith("Log: [scene]")).Select(l => l.Substring(13)));
 		Assert.False(MainGameScreen.isOnlyForPrecaching);
 
 		Restart();
-		Boot(3.5f);
+		Boot(5.5f);
 		Assert.Equal("MapScreen", Application.loadedLevelName);
 		Assert.Equal("Nile Delta", MapScreen.currentLocation);
 		Assert.True(!ErrorsBefore("MapScreen").Any(), string.Join("\n", log));
@@ -165,7 +167,7 @@ public class StartTests : GameTest, IDisposable {
 
 	[Fact]
 	public void HowToPlayCrossFadesItsPanelsOnNextAndOpensTheMapAfterTheLast() {
-		Boot(3.5f);
+		Boot(5.5f);
 		EngineLoop.RunSeconds(1);
 		UIHowToPlayTutorial howTo = UnityEngine.Object.FindObjectOfType<UIHowToPlayTutorial>();
 		Assert.Equal(new[] { 1f, 0, 0, 0 }, howTo.panels.Select(p => p.alpha));
@@ -271,7 +273,7 @@ public class StartTests : GameTest, IDisposable {
 	public void TheSystemInfoAndGameStatsPostsReachTheStatsReceiver() {
 		using (StatsReceiver receiver = StatsReceiver.Start(0)) {
 			Environment.SetEnvironmentVariable("ANALYTICS_URL", receiver.Url);
-			Boot(3.5f);
+			Boot(5.5f);
 			Assert.True(receiver.WaitFor(1, TimeSpan.FromSeconds(10)));
 			StatsReceiver.Row info = receiver.Rows[0];
 			Assert.Equal("systeminfo_v6", info["type"]);
@@ -299,7 +301,7 @@ public class StartTests : GameTest, IDisposable {
 		int port;
 		using (StatsReceiver closed = StatsReceiver.Start(0)) port = closed.port;
 		Environment.SetEnvironmentVariable("ANALYTICS_URL", "http://127.0.0.1:" + port + "/analytics.php");
-		Boot(3.5f);
+		Boot(5.5f);
 		System.Threading.Thread.Sleep(200);
 		EngineLoop.RunSeconds(1);
 		Assert.Equal("HowToPlayTutorial", Application.loadedLevelName);

@@ -116,7 +116,8 @@ namespace UnityEngine {
 	public static class Application {
 		public static string loadedLevelName { get; internal set; } = "";
 		public static int loadedLevel => EngineLoop.sceneNames.IndexOf(loadedLevelName);
-		public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+		/// <summary>A desktop player, as the game was built for.</summary>
+		public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
 		public static bool isPlaying => true;
 		public static bool isEditor => false;
 		public static bool isMobilePlatform => false;

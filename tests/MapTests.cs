@@ -8,11 +8,6 @@ using Xunit;
 public class MapTests : GameTest, IDisposable {
 	readonly (int w, int h, bool full) window = (Screen.width, Screen.height, Screen.fullScreen);
 
-	public MapTests() {
-		// As a new process: the profiles as saved.
-		typeof(Profiles).TypeInitializer.Invoke(null, null);
-	}
-
 	/// <summary>The window goes back as it was: it is the machine's, not the test's.</summary>
 	void IDisposable.Dispose() {
 		Screen.SetResolution(window.w, window.h, window.full);

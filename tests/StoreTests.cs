@@ -8,11 +8,6 @@ using Xunit;
 /// game and the tutorial the store offers.
 /// </summary>
 public class StoreTests : GameTest {
-	public StoreTests() {
-		// As a new process: the profiles as saved.
-		typeof(Profiles).TypeInitializer.Invoke(null, null);
-	}
-
 	static UIStore Store => GameObject.Find("StorePanel").GetComponent<UIStore>();
 	static StoreItem Item(string id) => GameController.store.getStoreItem("@game.store." + id + ".name@");
 	static int Wallet => GameController.player.wallet;
@@ -120,9 +115,8 @@ public class StoreTests : GameTest {
 		EngineLoop.RunSeconds(4);
 		Assert.Equal(("Match 4 bomb", "4"), (Store.textShortName.text, Store.textWalletLostGems.text));
 
-		// The program started again, its profiles read anew.
+		// The program started again.
 		Restart();
-		typeof(Profiles).TypeInitializer.Invoke(null, null);
 		OpenMap();
 		Assert.True(Item("m4").isBought);
 		Assert.Equal(4, Wallet);

@@ -38,6 +38,23 @@ public class MapTests : GameTest, IDisposable {
 	}
 
 	/// <summary>Waits for the map to be built again after a scene change.</summary>
+	/// <summary>From the map's settings, the profiles: a slot picked (and named, for a new one), the map again for it.</summary>
+	void SwitchProfile(string slot, string name = null) {
+		Do("click SettingsButton");
+		Do("click ProfilesButton");
+		Do("click " + slot);
+		if (name != null) Do("type " + slot + " " + name);
+		Do("click CloseProfilesButton");
+		WaitForMapAgain();
+	}
+
+	void DeleteProfile(string slot) {
+		Do("click SettingsButton");
+		Do("click ProfilesButton");
+		Do("click " + slot + "/DeleteButton");
+		Do("click DeleteYes");
+	}
+
 	void WaitForMapAgain() {
 		EngineLoop.RunUntil(() => !MapIsUp, 900);
 		Assert.True(EngineLoop.RunUntil(() => MapIsUp, 900), string.Join("\n", log));
@@ -156,30 +173,18 @@ public class MapTests : GameTest, IDisposable {
 		PlayTheFirstNodeAndWin();
 		Do("touch 500 400");
 
-		Do("click SettingsButton");
-		Do("click ProfilesButton");
-		Do("click slot1");
-		Do("type slot1 Bob");
-		Do("click CloseProfilesButton");
-		WaitForMapAgain();
+		SwitchProfile("slot1", "Bob");
 		Assert.Equal(1, Profiles.currentActiveProfileIndex);
 		Assert.Equal("Bob", Profiles.getCurrentProfileName());
 		Assert.Null(GameObject.Find("EnterYourNamePanel"));
 		Assert.Equal((false, true), (Locked(1), Locked(2)));
 		Assert.Equal(0, Gems(1));
 
-		Do("click SettingsButton");
-		Do("click ProfilesButton");
-		Do("click slot0");
-		Do("click CloseProfilesButton");
-		WaitForMapAgain();
+		SwitchProfile("slot0");
 		Assert.Equal("Alice", Profiles.getCurrentProfileName());
 		Assert.Equal((3, false), (Gems(1), Locked(2)));
 
-		Do("click SettingsButton");
-		Do("click ProfilesButton");
-		Do("click slot1/DeleteButton");
-		Do("click DeleteYes");
+		DeleteProfile("slot1");
 		PlayerPrefs.Reload();
 		Assert.Equal("Alice@;@@;@@;@@;@@;@", PlayerPrefs.GetString("_profiles"));
 		Assert.False(PlayerPrefs.HasKey("_profile1_levelInfo"));
@@ -192,23 +197,11 @@ public class MapTests : GameTest, IDisposable {
 	public void DeletingAnotherProfileTakesItsSpecialGemsAndLeavesThoseOfThePlayerInPlay() {
 		OpenMap("Alice");
 		SpecialGemUnlockingSystem.unlock(GemType.PowerGemMatch4Type4);
-		Do("click SettingsButton");
-		Do("click ProfilesButton");
-		Do("click slot1");
-		Do("type slot1 Bob");
-		Do("click CloseProfilesButton");
-		WaitForMapAgain();
+		SwitchProfile("slot1", "Bob");
 		SpecialGemUnlockingSystem.unlock(GemType.PowerGemMatch5);
 
-		Do("click SettingsButton");
-		Do("click ProfilesButton");
-		Do("click slot0");
-		Do("click CloseProfilesButton");
-		WaitForMapAgain();
-		Do("click SettingsButton");
-		Do("click ProfilesButton");
-		Do("click slot1/DeleteButton");
-		Do("click DeleteYes");
+		SwitchProfile("slot0");
+		DeleteProfile("slot1");
 		Assert.False(SpecialGemUnlockingSystem.isLocked(GemType.PowerGemMatch4Type4));
 		Assert.NotEqual(1, PlayerPrefs.GetInt("_profile1_" + GemType.PowerGemMatch5, 0));
 		AssertNoErrors();

@@ -53,6 +53,7 @@ namespace UnityEngine {
 			pendingScene = null; pendingAsync = null;
 			Time.Reset();
 			Input.Reset();
+			Screen.Restore();
 			Application.loadedLevelName = "";
 			Resources.registered.Clear();
 			Resources.cache.Clear();

@@ -150,7 +150,10 @@ namespace UnityEngine {
 	public static class Screen {
 		public static int width { get; private set; } = 1024;
 		public static int height { get; private set; } = 768;
-		public static bool fullScreen;
+		// The engine starts in the window mode its own key saved.
+		const string fullScreenKey = "Screenmanager Is Fullscreen mode";
+		public static bool fullScreen = PlayerPrefs.GetInt(fullScreenKey, 1) == 1;
+		internal static void Restore() => fullScreen = PlayerPrefs.GetInt(fullScreenKey, 1) == 1;
 		public static float dpi => 96f;
 		public static ScreenOrientation orientation = ScreenOrientation.Landscape;
 		public static int sleepTimeout;
@@ -399,7 +402,7 @@ namespace UnityEngine {
 		public bool isDone => task.IsCompleted;
 		public float progress => isDone ? 1 : 0;
 		public string text => Encoding.UTF8.GetString(bytes);
-		public Texture2D texture => new Texture2D(2, 2);
+		public Texture2D texture => new Texture2D(2, 2) { name = Path.GetFileName(url) };
 		public AudioClip audioClip => Placeholders.Make(typeof(AudioClip), url) as AudioClip;
 
 		public WWW(string url) : this(url, (WWWForm)null) { }
@@ -407,7 +410,7 @@ namespace UnityEngine {
 			this.url = url;
 			task = Task.Run(async () => {
 				try {
-					if (url.StartsWith("file://")) { bytes = File.ReadAllBytes(new Uri(url).LocalPath); return; }
+					if (url.StartsWith("file://")) { bytes = File.ReadAllBytes("/" + Uri.UnescapeDataString(url.Substring(7)).TrimStart('/')); return; }
 					HttpResponseMessage resp = form == null ? await client.GetAsync(url)
 						: await client.PostAsync(url, new FormUrlEncodedContent(form.fields));
 					bytes = await resp.Content.ReadAsByteArrayAsync();

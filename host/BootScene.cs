@@ -1,6 +1,7 @@
 // Builds the boot scene ("StartScreen"): StartScreen with its splash image, revision text and the
 // video canvases (an IntroMoviePlayer on each), SaveFileConversionTool, Localization.
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using static SceneKit;
@@ -34,10 +35,21 @@ public static class BootScene {
 		GameObject screen = canvas.Child("Movie", typeof(MeshRenderer), typeof(AudioSource));
 		screen.GetComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
 		IntroMoviePlayer player = screen.AddComponent<IntroMoviePlayer>();
-		player.movie = new MovieTexture { name = "intro", duration = 2f };
+		player.movie = new MovieTexture { name = "intro", duration = 5f };
 		player.objectToEnableAfterMovieCompletion = after;
 		player.startScreenAfterMovieCompletion = start;
 		canvas.SetActive(false);
+	}
+
+	/// <summary>What the boot scene shows: a splash file, the movie while it plays, the logo, the revision text.</summary>
+	public static string Status() {
+		StartScreen start = UnityEngine.Object.FindObjectOfType<StartScreen>();
+		if (start == null) return "";
+		IntroMoviePlayer player = UnityEngine.Object.FindObjectOfType<IntroMoviePlayer>();
+		Sprite sprite = start.splashImage.sprite;
+		string shown = player != null && player.movie.isPlaying ? "movie " + player.movie.name + " playing"
+			: sprite != null && sprite.texture != null && sprite.texture.name != "" ? "splash " + sprite.texture.name : "logo";
+		return "[boot] " + shown + (start.revNumberText.gameObject.activeSelf ? "  " + start.revNumberText.text : "");
 	}
 
 	static StatsReceiver receiver;

@@ -259,6 +259,28 @@ public static class MainGameScene {
 		return panel == null || !panel.activeInHierarchy ? null : string.Join("  ", panel.GetComponentsInChildren<Text>().Select(t => t.text).Where(t => t != ""));
 	}
 
+	/// <summary>The level completion summary while it runs: stars, the cards dropped so far, the wallet, the next level.</summary>
+	public static string SummaryText() {
+		MainGameScreen screen = MainGameScreen.Instance;
+		if (screen == null || !screen.gameSummary.isRunning()) return null;
+		string[] cards = screen.gameSummary.gameObject.FindChildrenByNameStart("falldown_card_").Where(c => c.activeInHierarchy)
+			.Select(c => c.FindChildByName("CardTitle").GetComponent<Text>().text).ToArray();
+		LevelInfo next = LevelManager.getLevelInfo(MainGameScreen.currentLevel.location, MainGameScreen.currentLevel.number + 1);
+		return "stars " + GameController.player.currentStars + "  cards: " + (cards.Length == 0 ? "none yet" : string.Join(", ", cards))
+			+ "  wallet " + screen.uiWalletContainer.gameObject.FindChildByName("Amount").GetComponent<Text>().text
+			+ "  next: " + (next == null ? "none" : next.location + " level " + (next.levelNumber + 1) + (next.isLocked ? " locked" : " open"));
+	}
+
+	/// <summary>The loadout panel while it is open: what it asks, the goal, the powers offered (* chosen), the start button.</summary>
+	public static string LoadoutText() {
+		MainGameScreen screen = MainGameScreen.Instance;
+		if (screen == null || !screen.uiLoadoutPanel.activeSelf) return null;
+		var offered = screen.powerObjects.Where(p => p.obj.FindChildByName("LoadoutSelectionOutline").activeSelf)
+			.Select(p => p.obj.name + (p.obj.FindChildByName("LoadoutSelectionCheckmark").activeSelf ? "*" : ""));
+		return screen.uiLoadoutSelectionText.text + "  " + screen.uiGameModeText.text + "  powers: " + string.Join(" ", offered)
+			+ (screen.uiStartGameButton.activeSelf ? "  [StartGameButton]" : "");
+	}
+
 	static AnimationQueueItem Item(AnimationItemType type, string description, Action<AnimationQueueItem> set) {
 		var item = new AnimationQueueItem { type = type, description = description };
 		set(item);

@@ -41,7 +41,7 @@ static class Program {
 		if (plain.Length >= 3 && plain[0] == "MainGame") Scenes.PlayLevel(plain[1], int.Parse(plain[2]));
 		else if (plain.Length >= 1 && plain[0] == "LevelSelectScreen") OlderScenes.SelectLocation(plain.Length > 1 ? plain[1] : "Nile Delta");
 		else EngineLoop.LoadScene(plain.Length > 0 ? plain[0] : Scenes.Names[0]);
-		EngineLoop.RunSeconds(5);
+		EngineLoop.RunSeconds(Application.loadedLevelName == Scenes.Names[0] ? 1 : 5);
 		PrintStatus();
 
 		string line;
@@ -56,6 +56,7 @@ static class Program {
 				Console.WriteLine("!! " + e.Message);
 			}
 			PrintStatus();
+			if (Application.isQuitting) return 0;
 		}
 		Application.Quit();
 		return 0;
@@ -81,11 +82,14 @@ static class Program {
 			if (enlarged.Length > 0) Console.WriteLine("[view] gems drawn enlarged: " + string.Join(" ", enlarged));
 		} else {
 			Console.WriteLine("[scene] " + Application.loadedLevelName);
-			string shown = Application.loadedLevelName == "MapScreen" ? MapScene.Status() : OlderScenes.Status(Application.loadedLevelName);
+			string shown = Application.loadedLevelName == "MapScreen" ? MapScene.Status()
+				: Application.loadedLevelName == Scenes.Names[0] ? BootScene.Status() : OlderScenes.Status(Application.loadedLevelName);
 			if (shown != "") Console.WriteLine(shown);
 			if (Application.loadedLevelName == "MapScreen" && StorePanel.Status() is string store && store != "") Console.WriteLine(store);
 		}
 		if (Application.loadedLevelName == "MainGame" && MainGameScene.TutorialText() is string tutorial) Console.WriteLine("[tutorial] " + tutorial);
+		if (Application.loadedLevelName == "MainGame" && MainGameScene.LoadoutText() is string loadout) Console.WriteLine("[loadout] " + loadout);
+		if (Application.loadedLevelName == "MainGame" && MainGameScene.SummaryText() is string summary) Console.WriteLine("[summary] " + summary);
 		if (Application.loadedLevelName == "HowToPlayTutorial" && HowToPlayScene.ShownPanel() is string panel) Console.WriteLine("[panel] " + panel);
 		if (GUI.controls.Count > 0) Console.WriteLine("[gui] " + string.Join(" | ", GUI.controls));
 		GameObject screen = FEManager.Instance != null ? FEManager.Instance.m_CurrentScreen : null;

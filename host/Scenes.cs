@@ -30,9 +30,15 @@ public static class Scenes {
 		SceneExtras.Build(name);
 	}
 
-	/// <summary>Picks a level the way the map does and opens the "MainGame" scene with it.</summary>
+	/// <summary>
+	/// Picks a level the way the map does, after the calls the map makes on its start (the
+	/// profile's achievements, the store's state), and opens the "MainGame" scene with it.
+	/// </summary>
 	public static void PlayLevel(string location, int number) {
 		Common.Prefabs();
+		AchievementSystem.loadCodeStaticAchievements();
+		AchievementSystem.loadStateFromProvider();
+		GameController.store = new Store(SceneKit.Settings<StoreItemEditor>("StoreItems").storeItems, "_profile" + Profiles.currentActiveProfileIndex);
 		LevelManager.setGamePlayProperties(SceneKit.Settings<GamePlayProperties>("GamePlayProperties"));
 		LevelManager.load();
 		MainGameScreen.currentLevel = LevelManager.loadLevel(LevelManager.getLevelInfo(location, number - 1));

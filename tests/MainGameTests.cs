@@ -22,10 +22,19 @@ public class MainGameTests : GameTest {
 		EngineLoop.RunSeconds(4);
 
 		Assert.Equal(MainGameScreen.UIGameState.GameOver, MainGameScreen.gameState);
-		Assert.True(MainGameScreen.Instance.gameSummary.isRunning());
+		Assert.Equal("stars 3  cards: Wizard, The Scarab of the Delta 1 / 4  wallet 5  next: Nile Delta level 2 open", MainGameScene.SummaryText());
 		Assert.False(LevelManager.getLevelInfo("Nile Delta", 1).isLocked);
 		PlayerPrefs.Reload();
 		Assert.Contains("Nile Delta_1;False", PlayerPrefs.GetString("_profile0_levelInfo"));
+		EngineLoop.RunSeconds(6);
+		int wallet = GameController.player.wallet;
+
+		// Started again straight away, the level finds its achievements and card earned.
+		Restart();
+		Play("Nile Delta", 1);
+		Do("swipe 4 3 up");
+		EngineLoop.RunSeconds(6);
+		Assert.Equal(wallet, GameController.player.wallet);
 		AssertNoErrors();
 	}
 
@@ -161,7 +170,9 @@ public class MainGameTests : GameTest {
 		EngineLoop.RunSeconds(3);
 		Assert.Equal(MainGameScreen.UIGameState.LoadoutSelection, MainGameScreen.gameState);
 		Assert.True(MainGameScreen.Instance.uiLoadoutPanel.activeSelf);
+		Assert.EndsWith("powers: Hammer Frenzy Rotate2 SlideRow SlideColumn SlidePuzzle", MainGameScene.LoadoutText());
 		foreach (string power in new[] { "Frenzy", "SlideRow", "SlideColumn", "SlidePuzzle" }) Do("tapobj " + power);
+		Assert.EndsWith("powers: Hammer Frenzy* Rotate2 SlideRow* SlideColumn* SlidePuzzle*  [StartGameButton]", MainGameScene.LoadoutText());
 		Do("click StartGameButton");
 		EngineLoop.RunSeconds(3);
 		Assert.Equal(MainGameScreen.UIGameState.Playing, MainGameScreen.gameState);

@@ -232,6 +232,7 @@ public class MapTests : GameTest, IDisposable {
 		Assert.False(settings.musicButton.FindChildByName("ON").activeSelf);
 		Assert.Equal(0.5f, settings.sliderSound.sliderFull.fillAmount, 2);
 		Assert.Equal(0f, settings.performanceToggle.sliderFull.fillAmount);
+		Assert.Equal((false, 0f), (Screen.fullScreen, settings.windowModeToggle.sliderFull.fillAmount));
 		Assert.Throws<ArgumentException>(() => Commands.Pick("ResolutionPicker", "1024x768"));
 		AssertNoErrors();
 	}

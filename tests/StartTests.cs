@@ -26,6 +26,12 @@ public class StartTests : GameTest, IDisposable {
 		EngineLoop.RunSeconds(seconds);
 	}
 
+	/// <summary>Starts the program and runs until the scene is loaded: past the splash, the intro movie (5 s) and the logo (3 s).</summary>
+	void BootUntil(string scene) {
+		Boot(0);
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == scene, 900), string.Join("\n", log));
+	}
+
 	IEnumerable<string> ErrorsBefore(string scene) => Errors.Where(e => log.IndexOf(e) < log.IndexOf("Log: [scene] " + scene));
 
 	[Fact]
@@ -36,10 +42,8 @@ public class StartTests : GameTest, IDisposable {
 		Assert.True(start.shadersToWarmUp.isWarmedUp);
 		Assert.False(start.shadersToWarmUpLQ.isWarmedUp);
 		Assert.Equal((1920, 1080), (PlayerPrefs.GetInt("sw"), PlayerPrefs.GetInt("sh")));
+		Assert.Equal("rev. 1", start.revNumberText.text);
 		Assert.Equal("StartScreen", Application.loadedLevelName);
-		// The intro movie (2 s), then the 3 s timer.
-		EngineLoop.RunSeconds(4.5f);
-		Assert.Equal("HowToPlayTutorial", Application.loadedLevelName);
 
 		Restart();
 		Screen.SetResolution(1280, 720, false);
@@ -50,37 +54,24 @@ public class StartTests : GameTest, IDisposable {
 	}
 
 	[Fact]
-	public void SplashFilesOfTheQualityLevelShowInTurnAndAClickSkipsThem() {
-		string branding = Path.Combine(StreamingAssets, "branding");
-		Directory.CreateDirectory(branding);
-		try {
-			foreach (string f in new[] { "portal_highq.png", "studio_highq.png", "portal_lowq.png" }) File.WriteAllBytes(Path.Combine(branding, f), new byte[8]);
-			Boot(0);
-			Image splash = UnityEngine.Object.FindObjectOfType<StartScreen>().splashImage;
-			Sprite logo = splash.sprite;
-			// The files load in the background (real time) while frames run.
-			for (int i = 0; i < 500 && splash.sprite == logo; i++) { EngineLoop.RunFrame(); System.Threading.Thread.Sleep(2); }
-			Sprite first = splash.sprite;
-			Assert.NotSame(logo, first);
-			EngineLoop.RunSeconds(3.6f);
-			Assert.NotSame(first, splash.sprite);
-			// Two high-quality splashes of 3.5 s, the intro movie of 2 s, then the 3 s timer: the
-			// low-quality one is not shown.
-			EngineLoop.RunSeconds(8.2f);
-			Assert.Equal("StartScreen", Application.loadedLevelName);
-			EngineLoop.RunSeconds(0.4f);
-			Assert.Equal("HowToPlayTutorial", Application.loadedLevelName);
+	public void TheSplashOfTheQualityLevelShowsThenTheMovieAndAClickSkipsThem() {
+		Boot(0);
+		StartScreen start = UnityEngine.Object.FindObjectOfType<StartScreen>();
+		Sprite logo = start.splashImage.sprite;
+		EngineLoop.RunFrames(2);
+		Assert.Equal("splash_highq.png", start.splashImage.sprite.texture.name);
+		EngineLoop.RunSeconds(3.6f);
+		Assert.Same(logo, start.splashImage.sprite);
+		Assert.True(start.videoCanvasWindows.activeSelf);
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "HowToPlayTutorial", 900));
 
-			Restart();
-			Boot(1);
-			Commands.Tap(new Vector2(500, 400));
-			Assert.Equal("MainGame", Application.loadedLevelName);
-			EngineLoop.RunFrames(1);
-			Assert.Equal("MapScreen", Application.loadedLevelName);
-			Assert.True(!ErrorsBefore("MapScreen").Any(), string.Join("\n", log));
-		} finally {
-			Directory.Delete(branding, true);
-		}
+		Restart();
+		Boot(1);
+		Commands.Tap(new Vector2(500, 400));
+		Assert.Equal("MainGame", Application.loadedLevelName);
+		EngineLoop.RunFrames(1);
+		Assert.Equal("MapScreen", Application.loadedLevelName);
+		Assert.True(!ErrorsBefore("MapScreen").Any(), string.Join("\n", log));
 	}
 
 	[Fact]
@@ -105,8 +96,7 @@ public class StartTests : GameTest, IDisposable {
 		Assert.StartsWith("Jackie@;@", PlayerPrefs.GetString("_profiles"));
 		Assert.DoesNotContain(new[] { "unlockedPowers", "default_player", "_lastLocation", "tutorialAlreadyShown", "_lockCairo" }, PlayerPrefs.HasKey);
 
-		EngineLoop.RunSeconds(5.5f);
-		Assert.Equal("MapScreen", Application.loadedLevelName);
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "MapScreen", 900));
 		Assert.Equal("Laguna Veneta", MapScreen.currentLocation);
 		Assert.True(!ErrorsBefore("MapScreen").Any(), string.Join("\n", log));
 	}
@@ -125,13 +115,12 @@ public class StartTests : GameTest, IDisposable {
 
 	[Fact]
 	public void TheIntroMoviePlaysToItsEndOrUntilAClickThenShowsTheLogo() {
-		// StartScreen shows the movie's canvas at its first frame when there are no splashes.
-		Boot(0);
-		EngineLoop.RunFrame();
+		// The movie's canvas shows after the splash.
+		Boot(3.6f);
 		GameObject canvas = UnityEngine.Object.FindObjectOfType<StartScreen>().videoCanvasWindows;
 		IntroMoviePlayer player = canvas.GetComponentInChildren<IntroMoviePlayer>();
 		GameObject logo = canvas.transform.Find("AfterMovie").gameObject;
-		EngineLoop.RunSeconds(1.5f);
+		EngineLoop.RunSeconds(4.5f);
 		Assert.True(player.movie.isPlaying);
 		Assert.False(logo.activeSelf);
 		EngineLoop.RunSeconds(0.6f);
@@ -140,8 +129,7 @@ public class StartTests : GameTest, IDisposable {
 		Assert.True(logo.activeSelf);
 
 		Restart();
-		Boot(0);
-		EngineLoop.RunFrame();
+		Boot(3.6f);
 		canvas = UnityEngine.Object.FindObjectOfType<StartScreen>().videoCanvasWindows;
 		player = canvas.GetComponentInChildren<IntroMoviePlayer>();
 		EngineLoop.RunSeconds(0.5f);
@@ -154,20 +142,19 @@ public class StartTests : GameTest, IDisposable {
 
 	[Fact]
 	public void ANewProfileIsSentToHowToPlayOnceAndToTheMapFromThenOn() {
-		Boot(5.5f);
+		BootUntil("HowToPlayTutorial");
 		Assert.Equal(new[] { "StartScreen", "MainGame", "HowToPlayTutorial" }, log.Where(l => l.StartsWith("Log: [scene]")).Select(l => l.Substring(13)));
 		Assert.False(MainGameScreen.isOnlyForPrecaching);
 
 		Restart();
-		Boot(5.5f);
-		Assert.Equal("MapScreen", Application.loadedLevelName);
+		BootUntil("MapScreen");
 		Assert.Equal("Nile Delta", MapScreen.currentLocation);
 		Assert.True(!ErrorsBefore("MapScreen").Any(), string.Join("\n", log));
 	}
 
 	[Fact]
 	public void HowToPlayCrossFadesItsPanelsOnNextAndOpensTheMapAfterTheLast() {
-		Boot(5.5f);
+		BootUntil("HowToPlayTutorial");
 		EngineLoop.RunSeconds(1);
 		UIHowToPlayTutorial howTo = UnityEngine.Object.FindObjectOfType<UIHowToPlayTutorial>();
 		Assert.Equal(new[] { 1f, 0, 0, 0 }, howTo.panels.Select(p => p.alpha));
@@ -273,12 +260,13 @@ public class StartTests : GameTest, IDisposable {
 	public void TheSystemInfoAndGameStatsPostsReachTheStatsReceiver() {
 		using (StatsReceiver receiver = StatsReceiver.Start(0)) {
 			Environment.SetEnvironmentVariable("ANALYTICS_URL", receiver.Url);
-			Boot(5.5f);
+			BootUntil("HowToPlayTutorial");
 			Assert.True(receiver.WaitFor(1, TimeSpan.FromSeconds(10)));
 			StatsReceiver.Row info = receiver.Rows[0];
 			Assert.Equal("systeminfo_v6", info["type"]);
 			Assert.StartsWith("session id\t\tdeviceModel\t", info["header"]);
 			Assert.Contains("\tStand-in\t", info["msg"]);
+			Assert.Equal("1", Column(info, "svnRev"));
 
 			Play("Nile Delta", 1);
 			Commands.Swipe(4, 3, "up");
@@ -301,7 +289,7 @@ public class StartTests : GameTest, IDisposable {
 		int port;
 		using (StatsReceiver closed = StatsReceiver.Start(0)) port = closed.port;
 		Environment.SetEnvironmentVariable("ANALYTICS_URL", "http://127.0.0.1:" + port + "/analytics.php");
-		Boot(5.5f);
+		BootUntil("HowToPlayTutorial");
 		System.Threading.Thread.Sleep(200);
 		EngineLoop.RunSeconds(1);
 		Assert.Equal("HowToPlayTutorial", Application.loadedLevelName);

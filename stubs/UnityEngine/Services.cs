@@ -392,7 +392,7 @@ namespace UnityEngine {
 		public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value))));
 	}
 
-	/// <summary>A real HTTP request (POST when a form is given); file:// reads the file.</summary>
+	/// <summary>A real HTTP request (POST when a form is given); file:// reads the file as the engine reads such a URL.</summary>
 	public class WWW : IDisposable {
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		readonly Task task;
@@ -408,7 +408,8 @@ namespace UnityEngine {
 		public WWW(string url) : this(url, (WWWForm)null) { }
 		public WWW(string url, WWWForm form) {
 			this.url = url;
-			task = Task.Run(async () => {
+			// A local file is read at once; a request runs in the background.
+			Func<Task> load = async () => {
 				try {
 					if (url.StartsWith("file://")) { bytes = File.ReadAllBytes("/" + Uri.UnescapeDataString(url.Substring(7)).TrimStart('/')); return; }
 					HttpResponseMessage resp = form == null ? await client.GetAsync(url)
@@ -418,7 +419,8 @@ namespace UnityEngine {
 				} catch (Exception e) {
 					error = e.InnerException?.Message ?? e.Message;
 				}
-			});
+			};
+			task = url.StartsWith("file://") ? load() : Task.Run(load);
 		}
 		public static string EscapeURL(string s) => Uri.EscapeDataString(s);
 		public void Dispose() { }

@@ -36,6 +36,7 @@ public abstract class GameTest : IDisposable {
 
 	/// <summary>Each static field's first value; collections as a copy of their first contents.</summary>
 	static Dictionary<FieldInfo, object> initial;
+	static Achievement[] registered;
 
 	static object Copy(object v) => v is Array a ? a.Clone()
 		: v is System.Collections.ICollection && v.GetType().IsGenericType ? Activator.CreateInstance(v.GetType(), v)
@@ -44,8 +45,8 @@ public abstract class GameTest : IDisposable {
 	/// <summary>
 	/// As a new process: every static field back to the value it had when the program started
 	/// (collections and the game's own helper objects made anew), and the saved profiles read as
-	/// Profiles' static constructor reads them. The achievements stay registered, as the game
-	/// registers them once a process, and go back to their first state.
+	/// Profiles' static constructor reads them. The achievements the game registers once a process
+	/// are the registered ones again, in their first state.
 	/// </summary>
 	static void ResetStatics() {
 		const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -53,6 +54,8 @@ public abstract class GameTest : IDisposable {
 			.SelectMany(a => a.GetTypes()).Where(t => !t.IsGenericTypeDefinition && t != typeof(AchievementSystem))
 			.SelectMany(t => t.GetFields(flags)).Where(f => !f.IsLiteral && !f.IsInitOnly);
 		if (initial == null) {
+			AchievementSystem.loadCodeStaticAchievements();
+			registered = AchievementSystem.getAll().ToArray();
 			initial = fields.ToDictionary(f => f, f => Copy(f.GetValue(null)));
 			return;
 		}
@@ -63,7 +66,8 @@ public abstract class GameTest : IDisposable {
 		}
 		typeof(Profiles).GetMethod("loadProfiles", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
 		AchievementSystem.setProvider(new AchievementProviderLocalStorage());
-		foreach (Achievement a in AchievementSystem.getAll()) { a.state = Achievement.State.Revealed; a.currentSteps = 0; }
+		typeof(AchievementSystem).GetField("achievements", flags).SetValue(null, registered.ToDictionary(a => a.id));
+		foreach (Achievement a in registered) { a.state = Achievement.State.Revealed; a.currentSteps = 0; }
 	}
 
 	/// <summary>The program quits (saving its PlayerPrefs, as Unity does) and starts again on the same saved data.</summary>

@@ -19,10 +19,12 @@ public class MapTests : GameTest, IDisposable {
 
 	/// <summary>
 	/// Starts the program as the host does and goes on to the map as a player: past how-to-play
-	/// the first time, the name typed when the map asks for it; then the nodes drop.
+	/// the first time, the name typed when the map asks for it; then the nodes drop. A start other
+	/// than the boot scene's may be given.
 	/// </summary>
-	void OpenMap(string name = "Alice") {
-		EngineLoop.LoadScene(Scenes.Names[0]);
+	void OpenMap(string name = "Alice", Action start = null) {
+		if (start != null) start();
+		else EngineLoop.LoadScene(Scenes.Names[0]);
 		EngineLoop.RunUntil(() => Application.loadedLevelName == "HowToPlayTutorial" || MapIsUp, 900);
 		if (Application.loadedLevelName == "HowToPlayTutorial") {
 			EngineLoop.RunSeconds(1);
@@ -331,5 +333,24 @@ public class MapTests : GameTest, IDisposable {
 		Assert.False(UnityEngine.Object.FindObjectOfType<UIMapLocation>().GetLocked());
 		Do("click BackButton");
 		Assert.Equal("MapScreen", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void EachOpenButtonOfTheLocationScreenOpensTheMapOnItsLocationWhereALevelIsPlayed() {
+		foreach ((string button, string location) in new[] { ("Location1", "Cairo"), ("Location2", "Granada") }) {
+			Restart();
+			OpenMap(start: () => {
+				EngineLoop.LoadScene("LocationSelectionScreen");
+				EngineLoop.RunSeconds(1);
+				Do("click " + button);
+			});
+			Assert.Equal(location, MapScreen.currentLocation);
+			Assert.Equal((false, true), (Locked(1), Locked(2)));
+			Do("tapobj Node1");
+			Do("tapobj PlayButton");
+			Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "MainGame" && MainGameScreen.gameState == MainGameScreen.UIGameState.Playing, 900));
+			Assert.Equal(location, MainGameScreen.currentLevel.location);
+		}
+		AssertNoErrors();
 	}
 }

@@ -309,4 +309,15 @@ public class StartTests : GameTest, IDisposable {
 		Assert.Equal("MapScreen", Application.loadedLevelName);
 		Assert.True(!ErrorsBefore("MapScreen").Any(), string.Join("\n", log));
 	}
+
+	[Fact]
+	public void TheMovieScreenPlaysTheDemoLevelOnATouch() {
+		EngineLoop.LoadScene("MovieScreen");
+		EngineLoop.RunSeconds(1);
+		Commands.Tap(new Vector2(500, 400));
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "MainGame" && MainGameScreen.gameState == MainGameScreen.UIGameState.Playing, 900));
+		Assert.Equal(("DemoBuild", 16), (MainGameScreen.currentLevel.location, MainGameScreen.currentLevel.number));
+		Assert.Equal(new[] { true, false, true, true }, new[] { 0, 16, 17, 18 }.Select(n => LevelManager.getLevelInfo("DemoBuild", n).isLocked));
+		AssertNoErrors();
+	}
 }

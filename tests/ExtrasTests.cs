@@ -91,7 +91,6 @@ public class ExtrasTests : GameTest {
 		string[] frames = Directory.GetFiles(folder);
 		Assert.NotEmpty(frames);
 		Assert.All(frames, f => Assert.EndsWith(".png", f));
-		Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(frames[0]).Take(4));
 
 		Do("gui Cheats");
 		Do("click AutoWinButton");

@@ -235,7 +235,7 @@ public class MapTests : GameTest, IDisposable {
 		Assert.Equal(0.5f, settings.sliderSound.sliderFull.fillAmount, 2);
 		Assert.Equal(0f, settings.performanceToggle.sliderFull.fillAmount);
 		Assert.Equal((false, 0f), (Screen.fullScreen, settings.windowModeToggle.sliderFull.fillAmount));
-		Assert.Throws<ArgumentException>(() => Commands.Pick("ResolutionPicker", "1024x768"));
+		Assert.False(settings.resolutionPicker.interactable);
 		AssertNoErrors();
 	}
 

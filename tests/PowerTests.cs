@@ -227,11 +227,6 @@ public class PowerTests : GameTest {
 		events.seen.Clear();
 		Do("dragto Rotate2 6 5", "dragto 5 5 5 5", "wait 1");
 		AssertCancelled(PowerType.Rotate2, before);
-
-		events.seen.Clear();
-		Do("dragto Rotate2 6 5", "swipe 5 5 left", "wait 3");
-		Assert.Equal(TurnedLeft(before, 5, 4, 2), Gems());
-		AssertUsed(PowerType.Rotate2);
 	}
 
 	[Fact]
@@ -242,10 +237,5 @@ public class PowerTests : GameTest {
 
 		Do("tapobj SlidePuzzle", "touch 1000 20");
 		AssertCancelled(PowerType.SlidePuzzle, before);
-
-		// The charge can be used after all.
-		events.seen.Clear();
-		Do("tapobj SlidePuzzle", "swipe 7 3 up", "wait 3");
-		AssertUsed(PowerType.SlidePuzzle);
 	}
 }

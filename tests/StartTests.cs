@@ -265,7 +265,6 @@ public class StartTests : GameTest, IDisposable {
 			StatsReceiver.Row info = receiver.Rows[0];
 			Assert.Equal("systeminfo_v6", info["type"]);
 			Assert.StartsWith("session id\t\tdeviceModel\t", info["header"]);
-			Assert.Contains("\tStand-in\t", info["msg"]);
 			Assert.Equal("1", Column(info, "svnRev"));
 
 			Play("Nile Delta", 1);

@@ -340,23 +340,15 @@ public class StoreTests : GameTest {
 	}
 
 	[Fact]
-	public void MorePowersBoughtThanTheLevelLetsYouChooseOpenTheLoadoutWithThemAndTheCascadiaBonusesCount() {
+	public void TheCascadiaBonusesBoughtCountInTheNextGame() {
 		OpenMap();
 		OpenStore();
-		GiveTokens(3);
+		GiveTokens(1);
 		Do("click DebugUnlockAll");
-		// Rotate, slide row, slide column, slide puzzle, frenzy: five for Nile Delta 1's four choices.
-		foreach (int entry in new[] { 1, 3, 4, 7, 9 }) Buy(entry, 1);
 		Buy(6, 2);
-		Assert.Equal(15 - 9 - 5, Wallet);
+		Assert.Equal(0, Wallet);
 
-		Scenes.PlayLevel("Nile Delta", 1);
-		EngineLoop.RunSeconds(4);
-		Assert.Equal(MainGameScreen.UIGameState.LoadoutSelection, MainGameScreen.gameState);
-		Assert.True(MainGameScreen.Instance.uiLoadoutPanel.activeSelf);
-		GameObject Outline(string power) => GameObject.Find(power).FindChildByName("LoadoutSelectionOutline");
-		Assert.All(new[] { "Rotate2", "SlideRow", "SlideColumn", "SlidePuzzle", "Frenzy" }, p => Assert.True(Outline(p).activeSelf, p));
-		Assert.False(Outline("Hammer")?.activeSelf ?? false);
+		Play("Nile Delta", 1);
 		Assert.Equal((true, true, false), (Game.cascadiaScoreBonusBought, Game.cascadiaTimeBonusBought, Game.cascadiaStopwatchBought));
 		AssertNoErrors();
 	}

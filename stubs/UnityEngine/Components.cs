@@ -11,44 +11,29 @@ namespace UnityEngine {
 
 	// ------------------------------------------------------------------ assets
 
-	public class Shader : Object {
-		public static Shader Find(string name) => new Shader { name = name };
-		public static int PropertyToID(string name) => name.GetHashCode();
-		public bool isSupported => true;
-	}
+	public class Shader : Object { }
 
 	public class Texture : Object {
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
 		public float mipMapBias;
-		public FilterMode filterMode;
-		public TextureWrapMode wrapMode;
-		public int anisoLevel;
 	}
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12 }
+	public enum TextureFormat { ARGB32 = 5 }
 
 	public class Texture2D : Texture {
 		Color[] pixels;
 		public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 		public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-		public Color[] GetPixels() => (Color[])pixels.Clone();
-		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
 		public void SetPixels(Color[] c) { Array.Copy(c, pixels, Math.Min(c.Length, pixels.Length)); }
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-		public bool Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; return true; }
 		/// <summary>Reads the active render target, which is blank here.</summary>
 		public void ReadPixels(Rect source, int destX, int destY) { }
-		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
 		public byte[] GetRawTextureData() => pixels.SelectMany(p => new[] { ((Color32)p).r, ((Color32)p).g, ((Color32)p).b, ((Color32)p).a }).ToArray();
 		public void LoadRawTextureData(byte[] data) {
 			for (int i = 0; i + 3 < data.Length && i / 4 < pixels.Length; i += 4) pixels[i / 4] = new Color32(data[i], data[i + 1], data[i + 2], data[i + 3]);
 		}
-		public bool LoadImage(byte[] data) => true;
 		/// <summary>An uncompressed PNG of the pixels.</summary>
 		public byte[] EncodeToPNG() => Png.Encode(width, height, pixels);
 	}
@@ -56,11 +41,6 @@ namespace UnityEngine {
 	public class RenderTexture : Texture {
 		public static RenderTexture active;
 		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
-		public bool Create() => true;
-		public void Release() { }
-		public static RenderTexture GetTemporary(int w, int h) => new RenderTexture(w, h, 0);
-		public static RenderTexture GetTemporary(int w, int h, int d) => new RenderTexture(w, h, d);
-		public static void ReleaseTemporary(RenderTexture t) { }
 	}
 
 	/// <summary>A movie that "plays" for its length in game time, then stops.</summary>
@@ -70,19 +50,15 @@ namespace UnityEngine {
 		public bool loop;
 		public AudioClip audioClip { get; } = AudioClip.Create("movie", 44100, 1, 44100, false);
 		public bool isPlaying => startedAt >= 0 && (loop || Time.time - startedAt < duration);
-		public bool isReadyToPlay => true;
 		public void Play() { if (!isPlaying) startedAt = Time.time; }
 		public void Stop() { startedAt = -1; }
-		public void Pause() { startedAt = -1; }
 	}
 
 	public class Sprite : Object {
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
 		public Vector2 pivot { get; private set; }
-		public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / 100f, rect.height / 100f, 0));
 		public static Sprite Create(Texture2D tex, Rect rect, Vector2 pivot) => new Sprite { texture = tex, rect = rect, pivot = pivot };
-		public static Sprite Create(Texture2D tex, Rect rect, Vector2 pivot, float pixelsPerUnit) => Create(tex, rect, pivot);
 	}
 
 	public class Font : Object { }
@@ -91,7 +67,6 @@ namespace UnityEngine {
 	}
 	public class AnimationClip : Object {
 		public float length = 1f;
-		public bool legacy;
 	}
 
 	public class Material : Object {
@@ -102,23 +77,14 @@ namespace UnityEngine {
 		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 		public Vector2 mainTextureOffset { get => props.TryGetValue("_MainTex_ST", out object v) ? (Vector2)v : Vector2.zero; set => props["_MainTex_ST"] = value; }
-		public Vector2 mainTextureScale = Vector2.one;
-		public int renderQueue = 2000;
 		public bool HasProperty(string name) => true;
 		public void SetFloat(string name, float v) => props[name] = v;
 		public float GetFloat(string name) => props.TryGetValue(name, out object v) && v is float f ? f : 0;
-		public void SetInt(string name, int v) => props[name] = (float)v;
-		public int GetInt(string name) => (int)GetFloat(name);
 		public void SetColor(string name, Color c) => props[name] = c;
 		public Color GetColor(string name) => props.TryGetValue(name, out object v) && v is Color c ? c : Color.white;
 		public void SetVector(string name, Vector4 v) => props[name] = v;
-		public Vector4 GetVector(string name) => props.TryGetValue(name, out object v) && v is Vector4 c ? c : Vector4.zero;
 		public void SetTexture(string name, Texture t) => props[name] = t;
 		public Texture GetTexture(string name) => props.TryGetValue(name, out object v) ? v as Texture : null;
-		public void SetTextureOffset(string name, Vector2 o) => props[name + "_ST"] = o;
-		public void EnableKeyword(string k) { }
-		public void DisableKeyword(string k) { }
-		public void CopyPropertiesFromMaterial(Material m) { foreach (var p in m.props) props[p.Key] = p.Value; }
 	}
 
 	public class Mesh : Object {
@@ -140,7 +106,6 @@ namespace UnityEngine {
 		public void MarkDynamic() { }
 		public void Optimize() { }
 		public void RecalculateNormals() { normals = new Vector3[vertices.Length]; }
-		public void RecalculateBounds() { }
 	}
 
 	public class ShaderVariantCollection : Object {
@@ -168,72 +133,42 @@ namespace UnityEngine {
 	public class Renderer : Component {
 		bool _enabled = true;
 		public bool enabled { get => _enabled; set => _enabled = value; }
-		public bool isVisible => enabled && gameObject.activeInHierarchy;
 		Material[] _materials = { new Material((Shader)null) };
 		public Material sharedMaterial { get => _materials.Length > 0 ? _materials[0] : null; set { if (_materials.Length == 0) _materials = new Material[1]; _materials[0] = value; } }
 		public Material material { get => sharedMaterial ??= new Material((Shader)null); set => sharedMaterial = value; }
 		public Material[] sharedMaterials { get => _materials; set => _materials = value ?? new Material[0]; }
-		public Material[] materials { get => _materials; set => _materials = value ?? new Material[0]; }
 		public int sortingOrder;
 		public string sortingLayerName = "Default";
-		public int sortingLayerID;
-		public bool receiveShadows = true;
-		public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
 	}
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
-	public class LineRenderer : Renderer {
-		public void SetPosition(int i, Vector3 p) { }
-		public void SetVertexCount(int n) { }
-	}
-	public class TrailRenderer : Renderer { }
+	public class SkinnedMeshRenderer : Renderer { }
 	public class ParticleSystemRenderer : Renderer { }
 
 	public class SpriteRenderer : Renderer {
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX, flipY;
 	}
 
 	public class TextMesh : Component {
 		public string text = "";
-		public Color color = Color.white;
-		public int fontSize;
-		public float characterSize = 1;
-		public Font font;
 	}
 
-	public enum LightType { Spot, Directional, Point, Area }
 	public class Light : Behaviour {
 		public float intensity = 1;
 		public Color color = Color.white;
-		public float range = 10;
-		public LightType type = LightType.Point;
 	}
-
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	/// <summary>A plain orthographic camera looking down +z: screen pixels map linearly onto the view.</summary>
 	public class Camera : Behaviour {
 		public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")) ?? allCameras.FirstOrDefault();
-		public static Camera current => main;
 		public static Camera[] allCameras => FindObjectsOfType<Camera>();
-		public static int allCamerasCount => allCameras.Length;
 		public Color backgroundColor = Color.black;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-		public bool orthographic = true;
 		public float orthographicSize = 5f;
-		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f, farClipPlane = 1000f;
 		public float depth;
-		public int cullingMask = -1;
 		public int eventMask = -1;
 		public RenderTexture targetTexture;
-		public Rect rect = new Rect(0, 0, 1, 1);
 		public float aspect => (float)Screen.width / Screen.height;
-		public int pixelWidth => Screen.width;
-		public int pixelHeight => Screen.height;
-		public Rect pixelRect => new Rect(0, 0, Screen.width, Screen.height);
 
 		float UnitsPerPixel => orthographicSize * 2f / Screen.height;
 		public Vector3 ScreenToWorldPoint(Vector3 p) {
@@ -244,23 +179,16 @@ namespace UnityEngine {
 			Vector3 local = Quaternion.Inverse(transform.rotation) * (w - transform.position);
 			return new Vector3(local.x / UnitsPerPixel + Screen.width / 2f, local.y / UnitsPerPixel + Screen.height / 2f, local.z);
 		}
-		public Vector3 ViewportToWorldPoint(Vector3 v) => ScreenToWorldPoint(new Vector3(v.x * Screen.width, v.y * Screen.height, v.z));
-		public Vector3 WorldToViewportPoint(Vector3 w) { Vector3 s = WorldToScreenPoint(w); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
-		public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / Screen.width, p.y / Screen.height, p.z);
-		public Vector3 ViewportToScreenPoint(Vector3 p) => new Vector3(p.x * Screen.width, p.y * Screen.height, p.z);
 		public Ray ScreenPointToRay(Vector3 p) {
 			Vector3 origin = ScreenToWorldPoint(new Vector3(p.x, p.y, 0)) - transform.forward * 1000f;
 			return new Ray(origin, transform.forward);
 		}
-		public Ray ViewportPointToRay(Vector3 v) => ScreenPointToRay(ViewportToScreenPoint(v));
 		public void Render() { }
-		public void ResetAspect() { }
 	}
 
 	public class Collider : Component {
 		bool _enabled = true;
 		public bool enabled { get => _enabled; set => _enabled = value; }
-		public bool isTrigger;
 		/// <summary>The axis-aligned world box the ray test uses.</summary>
 		public virtual Bounds bounds => new Bounds(transform.position, Abs(transform.lossyScale));
 		internal static Vector3 Abs(Vector3 v) => new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
@@ -281,12 +209,6 @@ namespace UnityEngine {
 			}
 		}
 	}
-	public class SphereCollider : Collider {
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f;
-		public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.one * radius * 2 * Math.Abs(transform.lossyScale.x));
-	}
-	public class CapsuleCollider : Collider { }
 	/// <summary>Tested as the box of its mesh (a unit plane in x/z, 10 units wide, when there is none).</summary>
 	public class MeshCollider : Collider {
 		public Mesh sharedMesh;
@@ -303,27 +225,18 @@ namespace UnityEngine {
 	public class Collider2D : Behaviour {
 		public Bounds bounds => new Bounds(transform.position, Collider.Abs(transform.lossyScale));
 	}
-	public class BoxCollider2D : Collider2D { public Vector2 size = Vector2.one; }
 	public class Rigidbody : Component {
 		public bool isKinematic;
-		public bool useGravity = true;
-		public Vector3 velocity;
-		public Vector3 angularVelocity;
 	}
-	public class Rigidbody2D : Component { public bool isKinematic; }
 
 	public struct RaycastHit {
 		public Collider collider { get; set; }
 		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Transform transform => collider?.transform;
-		public Rigidbody rigidbody => collider?.GetComponent<Rigidbody>();
 	}
 
 	public static class Physics {
-		public const int DefaultRaycastLayers = -5;
-		public static RaycastHit[] RaycastAll(Ray ray) => RaycastAll(ray, float.PositiveInfinity);
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) => RaycastAll(ray, maxDistance, -1);
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) {
 			var hits = new List<RaycastHit>();
@@ -340,9 +253,6 @@ namespace UnityEngine {
 			return hits.Length > 0;
 		}
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) => Raycast(new Ray(origin, direction), out hit);
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance) => Raycast(new Ray(origin, direction), out hit, maxDistance);
-		public static bool Raycast(Ray ray) => Raycast(ray, out _);
-		public static bool Raycast(Ray ray, float maxDistance) => Raycast(ray, out _, maxDistance);
 	}
 
 	public static class GeometryUtility {
@@ -355,43 +265,22 @@ namespace UnityEngine {
 				new Plane(c.transform.forward, p + c.transform.forward * c.nearClipPlane), new Plane(-c.transform.forward, p + c.transform.forward * c.farClipPlane),
 			};
 		}
-		public static bool TestPlanesAABB(Plane[] planes, Bounds b) {
-			foreach (Plane pl in planes) {
-				Vector3 v = new Vector3(pl.normal.x >= 0 ? b.max.x : b.min.x, pl.normal.y >= 0 ? b.max.y : b.min.y, pl.normal.z >= 0 ? b.max.z : b.min.z);
-				if (pl.GetDistanceToPoint(v) < 0) return false;
-			}
-			return true;
-		}
 	}
 
 	public static class Gizmos {
-		public static Color color;
 		public static void DrawLine(Vector3 a, Vector3 b) { }
 		public static void DrawRay(Vector3 a, Vector3 d) { }
-		public static void DrawRay(Ray r) { }
-		public static void DrawWireCube(Vector3 c, Vector3 s) { }
-		public static void DrawSphere(Vector3 c, float r) { }
-		public static void DrawWireSphere(Vector3 c, float r) { }
 	}
 
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera }
 	public class Canvas : Behaviour {
 		public RenderMode renderMode;
-		public Camera worldCamera;
 		public int sortingOrder;
-		public string sortingLayerName = "Default";
-		public float planeDistance = 100;
-		public bool overrideSorting;
-		public float scaleFactor = 1;
 		public Rect pixelRect => new Rect(0, 0, Screen.width, Screen.height);
 	}
 	public class CanvasGroup : Component {
 		public float alpha = 1;
-		public bool interactable = true;
-		public bool blocksRaycasts = true;
-		public bool ignoreParentGroups;
 	}
-	public class CanvasRenderer : Component { public void SetAlpha(float a) { } }
 
 	public static class RectTransformUtility {
 		public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint) {
@@ -399,11 +288,6 @@ namespace UnityEngine {
 			localPoint = rect.InverseTransformPoint(world);
 			return true;
 		}
-		public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam) {
-			ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 p);
-			return rect.rect.Contains(p);
-		}
-		public static Vector2 WorldToScreenPoint(Camera cam, Vector3 world) => cam != null ? (Vector2)cam.WorldToScreenPoint(world) : (Vector2)world;
 	}
 
 	// ------------------------------------------------------------------ animation, audio, particles
@@ -413,44 +297,19 @@ namespace UnityEngine {
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		public RuntimeAnimatorController runtimeAnimatorController;
 		public float speed = 1;
-		public bool applyRootMotion;
 		public string currentState { get; private set; } = "";
 		public void SetBool(string name, bool v) => parameters[name] = v;
-		public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
 		public void SetInteger(string name, int v) => parameters[name] = v;
-		public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
-		public void SetFloat(string name, float v) => parameters[name] = v;
-		public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0;
 		public void SetTrigger(string name) => parameters[name] = true;
-		public void ResetTrigger(string name) => parameters.Remove(name);
 		public void Play(string state) => currentState = state;
-		public void Play(string state, int layer) => currentState = state;
-		public void Play(string state, int layer, float normalizedTime) => currentState = state;
 		public void CrossFade(string state, float duration) => currentState = state;
-		public void CrossFade(string state, float duration, int layer) => currentState = state;
-		public void Rebind() { }
-		public void Update(float dt) { }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo(currentState);
-	}
-	public struct AnimatorStateInfo {
-		readonly string state;
-		public AnimatorStateInfo(string state) { this.state = state; }
-		public bool IsName(string n) => state == n;
-		public float normalizedTime => 1f;
-		public float length => 0f;
 	}
 
 	public class Animation : Behaviour, System.Collections.IEnumerable {
-		public AnimationClip clip;
-		public bool playAutomatically = true;
 		public bool isPlaying { get; private set; }
 		public string lastPlayed { get; private set; }
 		public bool Play() { isPlaying = true; return true; }
 		public bool Play(string name) { lastPlayed = name; isPlaying = true; return true; }
-		public void Stop() { isPlaying = false; }
-		public void Stop(string name) { isPlaying = false; }
-		public bool IsPlaying(string name) => isPlaying && lastPlayed == name;
-		public void CrossFade(string name) => Play(name);
 		public System.Collections.IEnumerator GetEnumerator() { yield break; }
 	}
 
@@ -460,64 +319,31 @@ namespace UnityEngine {
 		bool paused;
 		public AudioClip clip;
 		public float volume = 1;
-		public float pitch = 1;
 		public bool loop;
-		public bool mute;
 		public bool playOnAwake = true;
 		public int priority = 128;
-		public float time;
 		public bool isPlaying => startedAt >= 0 && !paused && (loop || clip == null || Time.time - startedAt < clip.length);
 		public void Play() { startedAt = Time.time; paused = false; }
-		public void Play(ulong delay) => Play();
 		public void Stop() { startedAt = -1; paused = false; }
 		public void Pause() { paused = true; }
-		public void UnPause() { paused = false; }
-		public void PlayOneShot(AudioClip c) { }
-		public void PlayOneShot(AudioClip c, float volumeScale) { }
-		public static void PlayClipAtPoint(AudioClip c, Vector3 p) { }
-	}
-	public class AudioListener : Behaviour {
-		public static float volume = 1;
-		public static bool pause;
 	}
 
 	/// <summary>Keeps its flags and settings; it emits no particles.</summary>
 	public class ParticleSystem : Component {
 		public struct Particle {
-			public Vector3 position { get; set; }
-			public Vector3 velocity { get; set; }
 			public Color32 color { get; set; }
-			public float size { get; set; }
-			public float lifetime { get; set; }
-			public float startLifetime { get; set; }
 		}
 		bool playing;
 		public bool enableEmission = true;
 		public bool loop = true;
-		public bool playOnAwake = true;
 		public Color startColor = Color.white;
 		public float startSize = 1;
 		public float startLifetime = 5;
-		public float startSpeed = 5;
-		public float startRotation;
-		public float emissionRate = 10;
-		public float duration = 5;
-		public float playbackSpeed = 1;
-		public float gravityModifier;
-		public int maxParticles = 1000;
 		public int particleCount => 0;
-		public bool isPlaying => playing;
-		public bool isStopped => !playing;
 		public bool isPaused { get; private set; }
 		public void Play() { playing = true; isPaused = false; }
 		public void Play(bool withChildren) => Play();
 		public void Stop() { playing = false; }
-		public void Stop(bool withChildren) => Stop();
-		public void Pause() { isPaused = true; }
-		public void Clear() { }
-		public void Clear(bool withChildren) { }
-		public void Simulate(float t) { }
-		public void Emit(int count) { }
 		public bool IsAlive() => playing && loop;
 		public bool IsAlive(bool withChildren) => IsAlive();
 		public int GetParticles(Particle[] particles) => 0;
@@ -565,8 +391,6 @@ namespace UnityEngine {
 namespace UnityEngine {
 	/// <summary>Copies one render target to another; there are no pixels to move here.</summary>
 	public static class Graphics {
-		public static void Blit(Texture source, RenderTexture dest) { }
 		public static void Blit(Texture source, RenderTexture dest, Material mat) { }
-		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
 	}
 }

@@ -191,12 +191,6 @@ namespace UnityEngine {
 		}
 
 		internal static void StopCoroutine(Coroutine c) { if (c == null) return; c.done = true; coroutines.Remove(c); }
-		internal static void StopCoroutine(MonoBehaviour mb, IEnumerator r) {
-			foreach (Coroutine c in coroutines.Where(c => c.owner == mb && c.root == r).ToArray()) StopCoroutine(c);
-		}
-		internal static void StopCoroutine(MonoBehaviour mb, string name) {
-			foreach (Coroutine c in coroutines.Where(c => c.owner == mb && c.methodName == name).ToArray()) StopCoroutine(c);
-		}
 		internal static void StopAllCoroutines(MonoBehaviour mb) {
 			foreach (Coroutine c in coroutines.Where(c => c.owner == mb).ToArray()) StopCoroutine(c);
 		}
@@ -245,10 +239,6 @@ namespace UnityEngine {
 
 		internal static void Invoke(MonoBehaviour mb, string method, float time, float repeat) =>
 			invokes.Add((mb, method, Time.time + time, repeat));
-		internal static void CancelInvoke(MonoBehaviour mb, string method) =>
-			invokes.RemoveAll(i => i.mb == mb && (method == null || i.method == method));
-		internal static bool IsInvoking(MonoBehaviour mb, string method) =>
-			invokes.Any(i => i.mb == mb && (method == null || i.method == method));
 
 		static void RunInvokes() {
 			foreach (var inv in invokes.ToArray()) {

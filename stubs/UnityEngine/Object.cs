@@ -9,10 +9,9 @@ using System.Reflection;
 
 namespace UnityEngine {
 
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+	public enum HideFlags { DontSave = 52 }
 	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 	public enum Space { World, Self }
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
 	public class Object {
 		static int nextId;
@@ -37,17 +36,14 @@ namespace UnityEngine {
 
 		public static void Destroy(Object o) => EngineLoop.Destroy(o, 0);
 		public static void Destroy(Object o, float t) => EngineLoop.Destroy(o, t);
-		public static void DestroyObject(Object o) => EngineLoop.Destroy(o, 0);
 		public static void DestroyObject(Object o, float t) => EngineLoop.Destroy(o, t);
 		public static void DestroyImmediate(Object o) => EngineLoop.DestroyNow(o);
-		public static void DestroyImmediate(Object o, bool allowDestroyingAssets) => EngineLoop.DestroyNow(o);
 		public static void DontDestroyOnLoad(Object o) {
 			GameObject go = o as GameObject ?? (o as Component)?.gameObject;
 			if (go != null) go.transform.root.gameObject.keepOnLoad = true;
 		}
 
 		public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
 		public static Object Instantiate(Object original) => Cloner.Clone(original, null);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
@@ -102,14 +98,12 @@ namespace UnityEngine {
 		public GameObject gameObject => this;
 		public bool activeSelf => _activeSelf;
 		public bool activeInHierarchy => _activeSelf && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-		public bool active { get => activeInHierarchy; set => SetActive(value); }
 		public void SetActive(bool value) {
 			if (_activeSelf == value) return;
 			bool was = activeInHierarchy;
 			_activeSelf = value;
 			if (was != activeInHierarchy) EngineLoop.ActiveChanged(this, !was);
 		}
-		public bool CompareTag(string t) => tag == t;
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public Component AddComponent(Type type) {
@@ -131,10 +125,8 @@ namespace UnityEngine {
 		public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
 		public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
 		public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
-		public Component[] GetComponents(Type type) => components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
 		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-		public Component GetComponentInChildren(Type type) => (Component)Tree(false).SelectMany(g => g.components).FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => Tree(includeInactive).SelectMany(g => g.components).Where(c => !c.destroyed).OfType<T>().ToArray();
 		public T GetComponentInParent<T>() {
@@ -144,11 +136,6 @@ namespace UnityEngine {
 			}
 			return default;
 		}
-		public T[] GetComponentsInParent<T>() {
-			var l = new List<T>();
-			for (Transform t = transform; t != null; t = t.parent) l.AddRange(t.gameObject.GetComponents<T>());
-			return l.ToArray();
-		}
 
 		/// <summary>This object and its descendants, depth first; inactive ones only when asked.</summary>
 		internal IEnumerable<GameObject> Tree(bool includeInactive) {
@@ -156,20 +143,6 @@ namespace UnityEngine {
 			yield return this;
 			foreach (Transform c in transform.children.ToArray())
 				foreach (GameObject g in c.gameObject.Tree(includeInactive)) yield return g;
-		}
-
-		public void SendMessage(string method) => SendMessage(method, null, SendMessageOptions.RequireReceiver);
-		public void SendMessage(string method, object value) => SendMessage(method, value, SendMessageOptions.RequireReceiver);
-		public void SendMessage(string method, SendMessageOptions options) => SendMessage(method, null, options);
-		public void SendMessage(string method, object value, SendMessageOptions options) {
-			bool received = false;
-			foreach (Component c in components.ToArray()) {
-				if (c is MonoBehaviour mb && !mb.destroyed) received |= EngineLoop.Call(mb, method, value);
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + method + " has no receiver!");
-		}
-		public void BroadcastMessage(string method, object value = null) {
-			foreach (GameObject g in Tree(false).ToArray()) g.SendMessage(method, value, SendMessageOptions.DontRequireReceiver);
 		}
 
 		/// <summary>The first active object with this name; a name with '/' is a path from a root.</summary>
@@ -184,7 +157,6 @@ namespace UnityEngine {
 			}
 			return EngineLoop.Live().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		}
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
 		public static GameObject FindGameObjectWithTag(string tag) => EngineLoop.Live().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
 		public static GameObject[] FindGameObjectsWithTag(string tag) => EngineLoop.Live().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
 
@@ -203,24 +175,13 @@ namespace UnityEngine {
 		public GameObject gameObject { get => _gameObject; internal set => _gameObject = value; }
 		public Transform transform => _gameObject.transform;
 		public override string name { get => _gameObject != null ? _gameObject.name : base.name; set { if (_gameObject != null) _gameObject.name = value; else base.name = value; } }
-		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		public bool CompareTag(string t) => gameObject.tag == t;
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 		public Component GetComponent(Type type) => gameObject.GetComponent(type);
-		public Component GetComponent(string type) => gameObject.GetComponent(type);
 		public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-		public Component[] GetComponents(Type type) => gameObject.GetComponents(type);
 		public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
-		public T GetComponentInChildren<T>(bool includeInactive) => gameObject.GetComponentInChildren<T>(includeInactive);
-		public Component GetComponentInChildren(Type type) => gameObject.GetComponentInChildren(type);
 		public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
-		public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObject.GetComponentsInChildren<T>(includeInactive);
 		public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-		public T[] GetComponentsInParent<T>() => gameObject.GetComponentsInParent<T>();
-		public void SendMessage(string method) => gameObject.SendMessage(method);
-		public void SendMessage(string method, object value) => gameObject.SendMessage(method, value);
-		public void SendMessage(string method, object value, SendMessageOptions o) => gameObject.SendMessage(method, value, o);
-		public void BroadcastMessage(string method, object value = null) => gameObject.BroadcastMessage(method, value);
 	}
 
 	public class Transform : Component, IEnumerable {
@@ -235,7 +196,6 @@ namespace UnityEngine {
 		public int childCount => children.Count;
 		public Transform GetChild(int i) => children[i];
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
-		public bool hasChanged { get; set; }
 
 		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays) {
@@ -254,15 +214,11 @@ namespace UnityEngine {
 		}
 		static float Div(float a, float b) => b == 0 ? a : a / b;
 
-		public int GetSiblingIndex() => _parent?.children.IndexOf(this) ?? 0;
 		public void SetSiblingIndex(int i) {
 			if (_parent == null) return;
 			_parent.children.Remove(this);
 			_parent.children.Insert(Math.Max(0, Math.Min(i, _parent.children.Count)), this);
 		}
-		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
-		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
 
 		/// <summary>A child by name, or by a path of names separated by '/'.</summary>
 		public Transform Find(string n) {
@@ -290,48 +246,29 @@ namespace UnityEngine {
 		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.FromToRotation(Vector3.forward, value); }
 		public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
 		public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
-		public Matrix4x4 localToWorldMatrix => Matrix4x4.TRS(position, rotation, lossyScale);
 
 		public Vector3 TransformPoint(Vector3 p) {
 			Vector3 local = localPosition + localRotation * Vector3.Scale(localScale, p);
 			return _parent == null ? local : _parent.TransformPoint(local);
 		}
-		public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
 		public Vector3 InverseTransformPoint(Vector3 p) {
 			if (_parent != null) p = _parent.InverseTransformPoint(p);
 			Vector3 v = Quaternion.Inverse(localRotation) * (p - localPosition);
 			return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
 		}
-		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-		public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
 
-		public void Translate(Vector3 d) => Translate(d, Space.Self);
-		public void Translate(Vector3 d, Space s) => position += s == Space.Self ? TransformDirection(d) : d;
-		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
 		public void Rotate(Vector3 euler) => Rotate(euler, Space.Self);
 		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
-		public void Rotate(float x, float y, float z, Space s) => Rotate(new Vector3(x, y, z), s);
 		public void Rotate(Vector3 euler, Space s) {
 			Quaternion q = Quaternion.Euler(euler);
 			if (s == Space.Self) localRotation = localRotation * q;
 			else rotation = q * rotation;
-		}
-		public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
-		public void Rotate(Vector3 axis, float angle, Space s) {
-			Quaternion q = Quaternion.AngleAxis(angle, s == Space.Self ? TransformDirection(axis) : axis);
-			rotation = q * rotation;
 		}
 		public void RotateAround(Vector3 point, Vector3 axis, float angle) {
 			Quaternion q = Quaternion.AngleAxis(angle, axis);
 			position = point + q * (position - point);
 			rotation = q * rotation;
 		}
-		public void LookAt(Vector3 target) {
-			Vector3 d = target - position;
-			if (d.sqrMagnitude > 0) rotation = Quaternion.LookRotation(d);
-		}
-		public void LookAt(Transform target) => LookAt(target.position);
 	}
 
 	public class RectTransform : Transform {
@@ -339,17 +276,7 @@ namespace UnityEngine {
 		public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
 		public Vector2 pivot = new Vector2(0.5f, 0.5f);
 		public Vector2 sizeDelta = new Vector2(100, 100);
-		public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-		public Vector2 offsetMin { get => anchoredPosition - Vector2.Scale(sizeDelta, pivot); set { } }
-		public Vector2 offsetMax { get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); set { } }
 		public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
-		public void GetWorldCorners(Vector3[] corners) {
-			Rect r = rect;
-			corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
-			corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-			corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
-			corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-		}
 	}
 
 	public class Behaviour : Component {
@@ -368,7 +295,6 @@ namespace UnityEngine {
 
 	public class MonoBehaviour : Behaviour {
 		internal bool awoken, started, onEnableCalled;
-		public bool useGUILayout = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartCoroutine(this, routine);
 		public Coroutine StartCoroutine(string method) => StartCoroutine(method, null);
@@ -378,28 +304,12 @@ namespace UnityEngine {
 			return EngineLoop.StartCoroutine(this, (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null), method);
 		}
 		public void StopCoroutine(Coroutine c) => EngineLoop.StopCoroutine(c);
-		public void StopCoroutine(IEnumerator routine) => EngineLoop.StopCoroutine(this, routine);
-		public void StopCoroutine(string method) => EngineLoop.StopCoroutine(this, method);
 		public void StopAllCoroutines() => EngineLoop.StopAllCoroutines(this);
 
 		public void Invoke(string method, float time) => EngineLoop.Invoke(this, method, time, -1);
-		public void InvokeRepeating(string method, float time, float repeatRate) => EngineLoop.Invoke(this, method, time, repeatRate);
-		public void CancelInvoke() => EngineLoop.CancelInvoke(this, null);
-		public void CancelInvoke(string method) => EngineLoop.CancelInvoke(this, method);
-		public bool IsInvoking(string method) => EngineLoop.IsInvoking(this, method);
-		public bool IsInvoking() => EngineLoop.IsInvoking(this, null);
-
-		public static void print(object message) => Debug.Log(message);
 	}
 
 	public class ScriptableObject : Object {
-		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-		public static ScriptableObject CreateInstance(Type type) {
-			ScriptableObject so = Make(type);
-			so.Enable();
-			return so;
-		}
-
 		internal static ScriptableObject Make(Type type) {
 			var so = (ScriptableObject)Activator.CreateInstance(type, true);
 			Serialization.InitDefaults(so);
@@ -426,13 +336,6 @@ namespace UnityEngine {
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-	public sealed class WaitUntil : CustomYieldInstruction {
-		readonly Func<bool> predicate;
-		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting => !predicate();
-	}
 
 	public sealed class Coroutine : YieldInstruction {
 		internal readonly MonoBehaviour owner;
@@ -453,36 +356,22 @@ namespace UnityEngine {
 		public bool isDone { get; internal set; }
 		public float progress => isDone ? 1f : _progress;
 		public bool allowSceneActivation = true;
-		public int priority;
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute {
 		public Type m_Type0, m_Type1, m_Type2;
 		public RequireComponent(Type t) { m_Type0 = t; }
-		public RequireComponent(Type t0, Type t1) { m_Type0 = t0; m_Type1 = t1; }
-		public RequireComponent(Type t0, Type t1, Type t2) { m_Type0 = t0; m_Type1 = t1; m_Type2 = t2; }
 	}
 	[AttributeUsage(AttributeTargets.All)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.All)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } public AddComponentMenu(string menu, int order) { } }
+	public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
 	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
+	public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute(int minLines, int maxLines) { } }
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string t) { } }
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float h) { } }
 	[AttributeUsage(AttributeTargets.Method)]
 	public sealed class ContextMenu : Attribute { public ContextMenu(string item) { } }
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; public int order; }
 }

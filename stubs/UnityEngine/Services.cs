@@ -19,12 +19,8 @@ namespace UnityEngine {
 		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup => unscaledTime;
 		public static float smoothDeltaTime => deltaTime;
-		public static float timeSinceLevelLoad => time;
-		public static float fixedDeltaTime = 0.02f;
-		public static float fixedTime => time;
 		public static float timeScale = 1f;
 		public static int frameCount { get; private set; }
-		public static float maximumDeltaTime = 0.3333333f;
 
 		internal static void BeginFrame(float dt) {
 			frameCount++;
@@ -39,30 +35,15 @@ namespace UnityEngine {
 	public enum LogType { Error, Assert, Warning, Log, Exception }
 
 	public static class Debug {
-		public static bool isDebugBuild => true;
 		static string Text(object m) => m == null ? "Null" : m.ToString();
 		public static void Log(object m) => EngineLoop.log(LogType.Log, Text(m));
-		public static void Log(object m, Object context) => Log(m);
-		public static void LogFormat(string f, params object[] a) => Log(string.Format(f, a));
 		public static void LogWarning(object m) => EngineLoop.log(LogType.Warning, Text(m));
-		public static void LogWarning(object m, Object context) => LogWarning(m);
-		public static void LogWarningFormat(string f, params object[] a) => LogWarning(string.Format(f, a));
 		public static void LogError(object m) => EngineLoop.log(LogType.Error, Text(m));
-		public static void LogError(object m, Object context) => LogError(m);
-		public static void LogErrorFormat(string f, params object[] a) => LogError(string.Format(f, a));
 		/// <summary>The exception and the first frames of its stack.</summary>
 		public static void LogException(Exception e) {
 			while (e is System.Reflection.TargetInvocationException && e.InnerException != null) e = e.InnerException;
 			EngineLoop.log(LogType.Exception, string.Join("\n", e.ToString().Split('\n').Take(4)).TrimEnd());
 		}
-		public static void LogException(Exception e, Object context) => LogException(e);
-		public static void DrawLine(Vector3 a, Vector3 b) { }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c, float d) { }
-		public static void DrawRay(Vector3 a, Vector3 d) { }
-		public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
-		public static void DrawRay(Vector3 a, Vector3 d, Color c, float t) { }
-		public static void Break() { }
 	}
 
 	/// <summary>Kept in playerprefs.json under Application.persistentDataPath.</summary>
@@ -86,14 +67,10 @@ namespace UnityEngine {
 
 		static void Set(string key, object v) => Values[key] = JsonSerializer.SerializeToElement(v);
 		public static void SetInt(string key, int v) => Set(key, v);
-		public static void SetFloat(string key, float v) => Set(key, v);
 		public static void SetString(string key, string v) => Set(key, v ?? "");
 		public static int GetInt(string key) => GetInt(key, 0);
 		public static int GetInt(string key, int def) =>
 			Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out int i) ? i : def;
-		public static float GetFloat(string key) => GetFloat(key, 0);
-		public static float GetFloat(string key, float def) =>
-			Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : def;
 		public static string GetString(string key) => GetString(key, "");
 		public static string GetString(string key, string def) =>
 			Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : def;
@@ -109,8 +86,8 @@ namespace UnityEngine {
 	}
 
 	public enum RuntimePlatform {
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4, WindowsWebPlayer = 5,
-		WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
+		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2,
+		WindowsEditor = 7, IPhonePlayer = 8
 	}
 
 	public static class Application {
@@ -119,17 +96,11 @@ namespace UnityEngine {
 		/// <summary>A desktop player, as the game was built for.</summary>
 		public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
 		public static bool isPlaying => true;
-		public static bool isEditor => false;
-		public static bool isMobilePlatform => false;
-		public static bool runInBackground;
 		public static int targetFrameRate = -1;
-		public static string version => "1.0";
 		public static string productName => "Game";
 		public static bool isQuitting { get; private set; }
-		public static SystemLanguage systemLanguage => SystemLanguage.English;
 		public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
 		public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
-		public static string temporaryCachePath => Path.GetTempPath();
 		/// <summary>The environment variable PERSISTENT_DATA_PATH points it elsewhere (tests use a temporary folder).</summary>
 		public static string persistentDataPath =>
 			Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH") is string p && p != ""
@@ -138,14 +109,8 @@ namespace UnityEngine {
 		public static void LoadLevel(string name) => EngineLoop.RequestScene(name, null);
 		public static void LoadLevel(int index) => LoadLevel(EngineLoop.sceneNames[index]);
 		public static AsyncOperation LoadLevelAsync(string name) { var op = new AsyncOperation(); EngineLoop.RequestScene(name, op); return op; }
-		public static AsyncOperation LoadLevelAsync(int index) => LoadLevelAsync(EngineLoop.sceneNames[index]);
 		public static void Quit() { isQuitting = true; PlayerPrefs.Save(); Debug.Log("[quit]"); }
-		public static void OpenURL(string url) => Debug.Log("[open url] " + url);
-		public static void ExternalEval(string s) { }
 	}
-
-	public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
 
 	public static class Screen {
 		public static int width { get; private set; } = 1024;
@@ -155,9 +120,6 @@ namespace UnityEngine {
 		public static bool fullScreen = PlayerPrefs.GetInt(fullScreenKey, 1) == 1;
 		internal static void Restore() => fullScreen = PlayerPrefs.GetInt(fullScreenKey, 1) == 1;
 		public static float dpi => 96f;
-		public static ScreenOrientation orientation = ScreenOrientation.Landscape;
-		public static int sleepTimeout;
-		public static bool showCursor = true;
 		public static Resolution currentResolution => new Resolution { width = 1920, height = 1080, refreshRate = 60 };
 		public static Resolution[] resolutions => new[] {
 			new Resolution { width = 1024, height = 768, refreshRate = 60 },
@@ -177,7 +139,6 @@ namespace UnityEngine {
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
 		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
@@ -193,23 +154,12 @@ namespace UnityEngine {
 		public static bool GetMouseButton(int b) => buttons[b];
 		public static bool GetMouseButtonDown(int b) => buttonsDown[b];
 		public static bool GetMouseButtonUp(int b) => buttonsUp[b];
-		public static bool GetKey(KeyCode k) => keys.Contains(k);
 		public static bool GetKeyDown(KeyCode k) => keysDown.Contains(k);
-		public static bool GetKeyUp(KeyCode k) => keysUp.Contains(k);
-		public static bool GetKeyDown(string k) => Enum.TryParse(k, true, out KeyCode c) && GetKeyDown(c);
-		public static bool GetKey(string k) => Enum.TryParse(k, true, out KeyCode c) && GetKey(c);
-		public static bool GetButtonDown(string b) => false;
-		public static bool anyKey => keys.Count > 0 || buttons.Any(b => b);
-		public static bool anyKeyDown => keysDown.Count > 0 || buttonsDown.Any(b => b);
 		public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0;
-		public static float GetAxisRaw(string name) => GetAxis(name);
 		public static Vector3 acceleration => new Vector3(0, -1, 0);
 		public static int touchCount => currentTouches.Length;
-		public static Touch[] touches => currentTouches.ToArray();
 		public static Touch GetTouch(int i) => currentTouches[i];
 		public static bool simulateMouseWithTouches = true;
-		public static bool multiTouchEnabled = true;
-		public static bool touchSupported => false;
 
 		internal static void EndFrame() {
 			Array.Clear(buttonsDown, 0, 3); Array.Clear(buttonsUp, 0, 3);
@@ -243,7 +193,6 @@ namespace UnityEngine {
 		}
 		public static void KeyDown(KeyCode k) { Input.keys.Add(k); Input.keysDown.Add(k); }
 		public static void KeyUp(KeyCode k) => Input.keysUp.Add(k);
-		public static void Axis(string name, float value) => Input.axes[name] = value;
 	}
 
 	public enum KeyCode {
@@ -265,19 +214,16 @@ namespace UnityEngine {
 	}
 
 	public enum DeviceType { Unknown, Handheld, Console, Desktop }
-	public enum OperatingSystemFamily { Other, MacOSX, Windows, Linux }
 
 	/// <summary>A plain desktop machine.</summary>
 	public static class SystemInfo {
 		public static string operatingSystem => Environment.OSVersion.ToString();
-		public static OperatingSystemFamily operatingSystemFamily => OperatingSystemFamily.Linux;
 		public static string deviceModel => "Stand-in";
 		public static string deviceName => Environment.MachineName;
 		public static string deviceUniqueIdentifier => "stand-in-device";
 		public static DeviceType deviceType => DeviceType.Desktop;
 		public static string processorType => "Stand-in CPU";
 		public static int processorCount => Environment.ProcessorCount;
-		public static int processorFrequency => 2000;
 		public static int systemMemorySize => 8192;
 		public static int graphicsMemorySize => 1024;
 		public static string graphicsDeviceName => "Stand-in renderer";
@@ -287,8 +233,6 @@ namespace UnityEngine {
 		public static string graphicsDeviceVersion => "Stand-in 1.0";
 		public static int graphicsShaderLevel => 30;
 		public static bool graphicsMultiThreaded => false;
-		public static int graphicsPixelFillrate => -1;
-		public static int maxTextureSize => 8192;
 		public static int supportedRenderTargetCount => 1;
 		public static bool supportsShadows => true;
 		public static bool supportsRenderTextures => true;
@@ -298,7 +242,6 @@ namespace UnityEngine {
 		public static bool supportsInstancing => false;
 		public static bool supportsSparseTextures => false;
 		public static bool supportsStencil => true;
-		public static int supportsStencilInt => 1;
 		public static bool supportsVibration => false;
 		public static bool supportsGyroscope => false;
 		public static bool supportsAccelerometer => false;
@@ -311,20 +254,13 @@ namespace UnityEngine {
 		public static string[] names => new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
 		static int level = 3;
 		public static int GetQualityLevel() => level;
-		public static void SetQualityLevel(int i) => level = i;
 		public static void SetQualityLevel(int i, bool applyExpensiveChanges) => level = i;
 		public static float shadowDistance = 40;
-		public static int vSyncCount = 1;
-		public static int antiAliasing;
-		public static int pixelLightCount = 4;
-		public static int masterTextureLimit;
 	}
 
 	public class TextAsset : Object {
 		public string text { get; }
-		public byte[] bytes => Encoding.UTF8.GetBytes(text);
 		public TextAsset(string text) { this.text = text; }
-		public TextAsset() : this("") { }
 		public override string ToString() => text;
 	}
 
@@ -363,11 +299,6 @@ namespace UnityEngine {
 			result.name = Path.GetFileName(path);
 			return cache[key] = result;
 		}
-		public static T[] LoadAll<T>(string path) where T : Object {
-			string dir = Path.Combine(folder, path);
-			if (!Directory.Exists(dir)) return new T[0];
-			return Directory.GetFiles(dir).Select(f => Load<T>(Path.Combine(path, Path.GetFileNameWithoutExtension(f)))).Where(o => o != null).ToArray();
-		}
 
 		static string FindFile(string path) {
 			string dir = Path.GetDirectoryName(Path.Combine(folder, path));
@@ -380,16 +311,11 @@ namespace UnityEngine {
 			Object[] all = EngineLoop.Live().SelectMany(g => g.components.Cast<Object>().Prepend(g)).Where(o => !o.destroyed && type.IsInstanceOfType(o)).ToArray();
 			return Object.TypedArray(type, all);
 		}
-		public static T[] FindObjectsOfTypeAll<T>() where T : Object => FindObjectsOfTypeAll(typeof(T)).Cast<T>().ToArray();
-		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true };
-		public static void UnloadAsset(Object o) { }
 	}
 
 	public sealed class WWWForm {
 		internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 		public void AddField(string name, string value) => fields.Add(new KeyValuePair<string, string>(name, value ?? ""));
-		public void AddField(string name, int value) => AddField(name, value.ToString());
-		public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value))));
 	}
 
 	/// <summary>A real HTTP request (POST when a form is given); file:// reads the file.</summary>
@@ -400,10 +326,8 @@ namespace UnityEngine {
 		public byte[] bytes { get; private set; } = new byte[0];
 		public string error { get; private set; }
 		public bool isDone => task.IsCompleted;
-		public float progress => isDone ? 1 : 0;
 		public string text => Encoding.UTF8.GetString(bytes);
 		public Texture2D texture => new Texture2D(2, 2) { name = Path.GetFileName(url) };
-		public AudioClip audioClip => Placeholders.Make(typeof(AudioClip), url) as AudioClip;
 
 		public WWW(string url) : this(url, (WWWForm)null) { }
 		public WWW(string url, WWWForm form) {
@@ -420,7 +344,6 @@ namespace UnityEngine {
 				}
 			});
 		}
-		public static string EscapeURL(string s) => Uri.EscapeDataString(s);
 		public void Dispose() { }
 	}
 }

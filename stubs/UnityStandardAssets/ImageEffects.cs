@@ -30,9 +30,6 @@ namespace UnityStandardAssets.ImageEffects {
 	}
 
 	public class BlurOptimizedCustom : MonoBehaviour {
-		public int downsample = 1;
-		public float blurSize = 3f;
-		public int blurIterations = 2;
 		public float fadeAmount;
 	}
 }

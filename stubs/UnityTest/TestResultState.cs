@@ -1,4 +1,5 @@
-// Stand-in for the Unity Test Tools' result states (ITestResult.ResultState).
+// Stand-in for the Unity Test Tools' result-state type (ITestResult.ResultState); the game names
+// none of its states.
 namespace UnityTest {
-	public enum TestResultState : byte { Inconclusive, NotRunnable, Skipped, Ignored, Success, Failure, Error, Cancelled }
+	public enum TestResultState : byte { }
 }

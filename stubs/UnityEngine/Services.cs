@@ -117,7 +117,8 @@ namespace UnityEngine {
 		public static int height { get; private set; } = 768;
 		// The engine starts in the window mode its own key saved.
 		const string fullScreenKey = "Screenmanager Is Fullscreen mode";
-		public static bool fullScreen = PlayerPrefs.GetInt(fullScreenKey, 1) == 1;
+		public static bool fullScreen;
+		static Screen() => Restore();
 		internal static void Restore() => fullScreen = PlayerPrefs.GetInt(fullScreenKey, 1) == 1;
 		public static float dpi => 96f;
 		public static Resolution currentResolution => new Resolution { width = 1920, height = 1080, refreshRate = 60 };

@@ -347,6 +347,7 @@ public class MapTests : GameTest, IDisposable {
 			Assert.Equal(location, MapScreen.currentLocation);
 			Assert.Equal((false, true), (Locked(1), Locked(2)));
 			Do("tapobj Node1");
+			Assert.DoesNotContain("game.ui.infopanel.", MapScene.Status());
 			Do("tapobj PlayButton");
 			Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "MainGame" && MainGameScreen.gameState == MainGameScreen.UIGameState.Playing, 900));
 			Assert.Equal(location, MainGameScreen.currentLevel.location);

@@ -317,6 +317,11 @@ public class StartTests : GameTest, IDisposable {
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "MainGame" && MainGameScreen.gameState == MainGameScreen.UIGameState.Playing, 900));
 		Assert.Equal(("DemoBuild", 16), (MainGameScreen.currentLevel.location, MainGameScreen.currentLevel.number));
 		Assert.Equal(new[] { true, false, true, true }, new[] { 0, 16, 17, 18 }.Select(n => LevelManager.getLevelInfo("DemoBuild", n).isLocked));
+		WaitForStart();
+		Do("swipe 4 3 up");
+		Assert.True(EngineLoop.RunUntil(() => MainGameScene.SummaryText()?.Contains("1 / 1") == true, 900));
+		var texts = MainGameScreen.Instance.gameSummary.gameObject.FindChildrenByNameStart("falldown_card_").SelectMany(c => c.GetComponentsInChildren<Text>());
+		Assert.All(texts, t => Assert.DoesNotMatch(@"^(artifact|storysnippet)\.", t.text));
 		AssertNoErrors();
 	}
 }

@@ -266,6 +266,7 @@ public class MapTests : GameTest, IDisposable {
 		Assert.Equal(1, PlayerPrefs.GetInt("_profile0_cardCollectionTut"));
 		GameObject[] shown = cards.gameObject.FindChildrenByNameStart("card");
 		Assert.Equal(CollectionSystem.getListOfArtifacts(cards.artifactMappings).Length, shown.Length);
+		Assert.Subset(shown.Select(c => c.GetComponent<CardInfoData>().location).ToHashSet(), new System.Collections.Generic.HashSet<string> { "cairo", "granada" });
 		GameObject nile = shown.Single(c => c.GetComponent<CardInfoData>().location == "niledelta");
 		Assert.False(nile.GetComponent<CardInfoData>().isLocked);
 		Assert.Equal(1, nile.GetComponent<CardInfoData>().numUnlockedPieces);

@@ -92,9 +92,8 @@ public class AchievementProviderLocalStorage : AchievementProvider
         DBTable table = database.getTable("achievements");
 
         table.getRows().forEach(row => {
-            // Only id, state and steps are stored, so the title fields hold "?" and the type is
-            // always Standard.
-            Achievement achievement = new Achievement("?", row[COLUMN_ProviderId], "?", "?",  AchievementStateExtensions.fromString(row[COLUMN_State]), Achievement.Type.Standard, int.Parse(row[COLUMN_CurSteps]), int.Parse(row[COLUMN_TotalSteps]), false);
+            // Only id, state, type and steps are stored, so the title fields hold "?".
+            Achievement achievement = new Achievement("?", row[COLUMN_ProviderId], "?", "?",  AchievementStateExtensions.fromString(row[COLUMN_State]), (Achievement.Type)System.Enum.Parse(typeof(Achievement.Type), row[COLUMN_Type]), int.Parse(row[COLUMN_TotalSteps]), int.Parse(row[COLUMN_CurSteps]), false);
             achievements.Add(achievement);
         });
 

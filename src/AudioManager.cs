@@ -31,9 +31,8 @@ public class AudioManager : MonoBehaviour
             _soundVolume = value;
             if (MapScreen.Instance.audioSource != null)
             {
-                // Setting the volume re-enables the map audio level even when sounds are disabled,
-                // since _soundsEnabled is not checked here.
-                MapScreen.Instance.audioSource.volume = 0.25f * _soundVolume;
+                // The map audio level stays silent while sounds are disabled.
+                MapScreen.Instance.audioSource.volume = _soundsEnabled ? 0.25f * _soundVolume : 0f;
             }
         }
     }
@@ -180,6 +179,7 @@ public class AudioManager : MonoBehaviour
         }
 
         AudioSource oldMusic = oldAudioObject.m_Source;
+        m_MusicObject = new AudioObject("Music Object", Vector3.zero, null);
         this.PlayMusic(path);
 
         // This mutes the new track, not the old one, because oldAudioObject now points at
@@ -211,9 +211,8 @@ public class AudioManager : MonoBehaviour
 
     private void Play(AudioSource source, string path, bool isLooping, int priority, float volume, bool isMusic=false)
 	{
-        // Music is also blocked when sounds are disabled, since every playback path goes through
-        // here.
-        if (!AudioManager.soundsEnabled)
+        // Sound effects are blocked when sounds are disabled; music is governed by musicEnabled.
+        if (!isMusic && !AudioManager.soundsEnabled)
             return;
 
         if(source != null)

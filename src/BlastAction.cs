@@ -41,9 +41,8 @@ public class BlastAction : SpecialGemAction
 
 	private void verticalBlast(Board board, Direction direction)
 	{
-		// The loop ends only once MAX_TILES destroyable gems are removed, so a board with fewer
-		// than that never lets it finish.
-		while (currentTilesBlasted < MAX_TILES)
+		// The loop ends once MAX_TILES destroyable gems are removed or none remain on the board.
+		while (currentTilesBlasted < MAX_TILES && countDestroyableGems(board) > 0)
 		{
 			nextRow(board);
 			// The strip grows by one cell per step: 1, then 2, then 3 and so on.
@@ -79,7 +78,7 @@ public class BlastAction : SpecialGemAction
 
 	private void horizontalBlast(Board board, Direction direction)
 	{
-		while (currentTilesBlasted < MAX_TILES)
+		while (currentTilesBlasted < MAX_TILES && countDestroyableGems(board) > 0)
 		{
 			nextColumn(board);
 			currentBlastWidth++;
@@ -134,6 +133,23 @@ public class BlastAction : SpecialGemAction
 				return;
 			}
 		}
+	}
+
+	private int countDestroyableGems(Board board)
+	{
+		int count = 0;
+		for (int r = 0; r < board.height; ++r)
+		{
+			for (int c = 0; c < board.width; ++c)
+			{
+				Gem gem = board.getGem(r, c);
+				if (gem != null && gem.type.canBeDestroyed())
+				{
+					++count;
+				}
+			}
+		}
+		return count;
 	}
 
 	private void removeGem(Board board, int r, int c)

@@ -330,6 +330,7 @@ public class Board : ReadOnlyBoard
             return true;
         }
 
+		if(targetSpace.gem == null) return false;
 		bool createsMatch = wouldCreateMatches(row, column, direction);
 		// Ensure this swap makes a match, if we must match to get a swap.  If that's the order of the day, exit here if they don't match.
 		if(!createsMatch && mustMatchToSwap && !currentSpace.gem.type.isSpecialGem()) return false;
@@ -460,6 +461,7 @@ public class Board : ReadOnlyBoard
 		bool[] columnFell = new bool[boardWidth];
 		for (int i = 0; i < boardWidth; i++)
 			columnFell[i] = false;
+		bool[] rowFell = new bool[boardHeight];
 		
 		// walk the board in the direction we want to pull the gems, then pull them if they can be pulled.
 		for (int row=startRow; row != endRow; row += adjRow) {
@@ -539,12 +541,12 @@ public class Board : ReadOnlyBoard
 
 					if (fallToRow != row)		// if we were able to move the gem, move it!
 					{
-						// A gem only moves if nothing in its column is animating, or if this pass
-						// has already moved that column. Without the columnFell check, the first
+						// A gem only moves if nothing in its column (its row, for horizontal gravity)
+						// is animating, or if this pass has already moved that line. Without the columnFell check, the first
 						// move's own AwaitingAnimationCompletedEvent could block the rest of the
 						// column in the same pass. columnFell is indexed by column and is set only
-						// in the vertical branch.
-						if (!isAnythingInColumnBelowMoving(c) || columnFell[c]) {
+						// in the vertical branch; rowFell does the same for horizontal gravity.
+						if (gravityDirection.Vertical() ? (!isAnythingInColumnBelowMoving(c) || columnFell[c]) : (!isAnythingInRowMoving(r) || rowFell[r])) {
 							Gem tempGem = gemInQuestion.gem;
 
 							gemInQuestion.gem = null;
@@ -567,6 +569,7 @@ public class Board : ReadOnlyBoard
 							else {
 								setGem(tempGem, r, fallToRow);
 								EventController.submitEvent(new AwaitingAnimationCompletedEvent(new BoardPosition(r, fallToRow)));
+								rowFell[r] = true;
 
 								setGem(null, r, c);
 								var action = new GemAction(GemAction.GemActionType.Fallen);
@@ -626,6 +629,12 @@ public class Board : ReadOnlyBoard
 		
 		return toRet;
 	}	
+
+	private bool isAnythingInRowMoving(int row) {
+		for(int col = 0; col < width; col++)
+			if(GameController.instance.isAnimationPending(new BoardPosition(row, col))) return true;
+		return false;
+	}
 
 	public bool wouldCreateMatches(int row, int column, Direction direction) {
 		var current = getBoardSpace(row, column);

@@ -36,14 +36,6 @@ public class BoardSelectorOLD : MonoBehaviour, ITouchable {
 
 	private bool RaycastFor(Vector2 pos, out Vector3 worldPos, out int r, out int c) {
 		Ray ray = Camera.main.ScreenPointToRay(pos);
-		bool evenRowSize = m_RowSize % 2 == 0;
-		// Even row sizes never produce a hit, so a touch cannot start for them.
-		if (evenRowSize) {
-			worldPos = Vector3.zero;
-			r = -1;
-			c = -1;
-			return false;
-		}
 		return Board.RaycastForSpace(ray, out worldPos, out r, out c);
 	}
 
@@ -59,10 +51,6 @@ public class BoardSelectorOLD : MonoBehaviour, ITouchable {
 			// Set only here and never cleared in this class, so after the first touch all edge
 			// objects stay hidden.
 			m_HideEdges = true;
-			// A single-column selection moves one column right of the hit cell.
-			if (m_ColSize == 1) {
-				m_Col++;
-			}
 			boardPosition = Board.GetPositionFor(m_Row, m_Col);
 			startTime = Time.unscaledTime;
 			return true;

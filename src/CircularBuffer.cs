@@ -215,12 +215,13 @@ public class CircularBuffer<T> where T : IClearable, new()
                     // Later items are shifted down one, and the slot freed at the old end is
                     // cleared.
                     size--;
-                    buffer[i].Clear();
+                    T removed = buffer[(i + offset) % buffer.Length];
+                    removed.Clear();
                     for (int b = i; b < size; b++)
                     {
                         buffer[(b + offset) % buffer.Length] = buffer[(b + 1 + offset) % buffer.Length];
                     }
-                    buffer[(size + offset) % buffer.Length].Clear();
+                    buffer[(size + offset) % buffer.Length] = removed;
                     return true;
                 }
             }
@@ -247,12 +248,13 @@ public class CircularBuffer<T> where T : IClearable, new()
         if (buffer != null && index < size)
         {
             size--;
-            buffer[index].Clear();
+            T removed = buffer[(index + offset) % buffer.Length];
+            removed.Clear();
             for (int i = index; i < size; ++i)
             {
                 buffer[(i + offset) % buffer.Length] = buffer[(i + 1 + offset) % buffer.Length];
             }
-            buffer[(size + offset) % buffer.Length].Clear();
+            buffer[(size + offset) % buffer.Length] = removed;
         }
     }
 
@@ -262,7 +264,7 @@ public class CircularBuffer<T> where T : IClearable, new()
     public void PopFromBack()
     {
         if (buffer != null && size != 0)
-            buffer[((size--) + offset) % buffer.Length].Clear();
+            buffer[((--size) + offset) % buffer.Length].Clear();
     }
 
     /// <summary>

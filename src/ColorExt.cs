@@ -188,9 +188,16 @@ public static class ColorExt
             return;
         }
 
+        // A grey with a non-zero value has no hue either, so it gets the same -1 marker.
+        if ( delta == 0.0f )
+        {
+            hue = -1.0f;
+            return;
+        }
+
         // When two channels tie for max, the earlier test wins, so red takes precedence over green
-        // and green over blue. Pure greys (delta 0) with a non-zero value reach here and divide by
-        // zero, giving a NaN hue.
+        // and green over blue. Pure greys (delta 0) have already returned above, so delta is
+        // non-zero here.
         if ( source.r == max )
         {
             // Between Magenta and Yellow, H is [-60..60] degrees where Magenta = -60 degrees, Yellow = 60 degrees.

@@ -177,7 +177,7 @@ public class CoverFlow : ITouchable
 
 		// Each threshold crossing moves the selection by exactly one, so a single large jump
 		// changes it by at most one per call.
-		if(percentageMoved > nextUpperThreshold)
+		if(percentageMoved > nextUpperThreshold && currentIndex < items.Count - 1)
 		{
 			currentIndex++;
 			nextUpperThreshold++;
@@ -186,7 +186,7 @@ public class CoverFlow : ITouchable
 			notifyCallback();
 		}
 
-		if(percentageMoved < nextLowerThreshold)
+		if(percentageMoved < nextLowerThreshold && currentIndex > 0)
 		{
 			currentIndex--;
 			nextUpperThreshold--;

@@ -560,6 +560,7 @@ public class GameController : Listener, AchievementUnlockedEventListener, Activa
 		timerPaused = false;
 		currentActivePower = null;
         cascadeIsRunning = false;
+        timeFreezeCooldown = 0;
         
 		if ( store == null ) {
 			// Without a store no bonus counts as bought.

@@ -52,7 +52,8 @@ public class GyroRot : MonoBehaviour
     // noise from the hand holding the device, so the z component is zeroed out.
 
     Vector3 euler = accDelta.eulerAngles;
-    // Euler angles are in 0..360, so a small negative tilt reads near 360 and wins this
+    euler = new Vector3(Mathf.DeltaAngle(0, euler.x), Mathf.DeltaAngle(0, euler.y), euler.z);
+    // Euler angles are in 0..360, so they are wrapped to -180..180 before this
     // comparison; the dead zone and clamp below then judge the rebuilt rotation by its true angle.
     if (Mathf.Abs(euler.x) > Mathf.Abs(euler.y))
       euler = new Vector3(euler.x, 0, 0);

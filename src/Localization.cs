@@ -38,9 +38,9 @@ public class Localization : MonoBehaviour {
 
 		string pathLanguageCfgOutofBuild = Path.Combine(Application.streamingAssetsPath, "language.cfg");
 
-		// The file text is used as-is, not trimmed or lowercased.
+		// The file text is trimmed, not lowercased.
 		if(File.Exists(pathLanguageCfgOutofBuild)) { //out of build
-			languageCode = File.ReadAllText(pathLanguageCfgOutofBuild);
+			languageCode = File.ReadAllText(pathLanguageCfgOutofBuild).Trim();
 		}
 
 		string[] args = System.Environment.GetCommandLineArgs();
@@ -102,7 +102,7 @@ public class Localization : MonoBehaviour {
 		}
 		
 		// A value wrapped in "@" is treated as another key and resolved again.
-		if(localeString[0] == specialStringCharacter[0] && localeString[localeString.Length - 1] == specialStringCharacter[0]) {
+		if(localeString.Length > 0 && localeString[0] == specialStringCharacter[0] && localeString[localeString.Length - 1] == specialStringCharacter[0]) {
 			return localize(localeString);
 		}
 		

@@ -254,6 +254,12 @@ public class StartTests : GameTest, IDisposable {
 		EngineLoop.RunSeconds(1);
 		Assert.Equal("en", Localization.currentLanguage);
 		Assert.Contains("Error: [error] the locale 'xx' was not added to locales.json! Defaulting to 'en'", log);
+
+		// A file saved with a line end still names its locale.
+		File.WriteAllText(LanguageFile, "de\n");
+		EngineLoop.LoadScene("HowToPlayTutorial");
+		EngineLoop.RunSeconds(1);
+		Assert.Equal("de", Localization.currentLanguage);
 	}
 
 	[Fact]

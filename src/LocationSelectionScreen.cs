@@ -33,7 +33,8 @@ public class LocationSelectionScreen : MonoBehaviour {
             GameObject button = m_Buttons[i];
             UIMapLocation mapLocation = (UIMapLocation)button.GetComponent("UIMapLocation");
             mapLocation.SetLocked(i > 2);
-            mapLocation.SetFinished(LevelManager.isLocationFinished(locationNames[i]));
+            if (i < locationNames.Length && locationNames[i] != null)
+                mapLocation.SetFinished(LevelManager.isLocationFinished(locationNames[i]));
         }
 	}
 	

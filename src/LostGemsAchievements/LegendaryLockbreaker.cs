@@ -57,11 +57,10 @@ namespace LostGemsAchievements
 				return;
 			}
 
-			// Any event outside those locations stops all tracking until the object is rebuilt,
-			// even after returning to them.
+			// Events outside those locations are not counted and reset the tracking window.
 			if(MainGameScreen.currentLevel.location.ToLower() != "cairo" && MainGameScreen.currentLevel.location.ToLower() != "nile delta")
 			{
-				ignoreFutureEvents = true;
+				timeWindow.Clear();
 				return;
 			}
 

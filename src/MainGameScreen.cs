@@ -1354,12 +1354,13 @@ public class MainGameScreen
 	/// </summary>
 	public void startNextLevel ()
 	{
-		// Overwrites currentLevel before the null check. On failure, currentLevel is left null.
-		currentLevel = LevelManager.loadNextLevel (currentLevel.location, currentLevel.number);
-		if (currentLevel == null) {
+		// Looks up the next level first. On failure, currentLevel keeps its previous value.
+		var nextLevel = LevelManager.loadNextLevel (currentLevel.location, currentLevel.number);
+		if (nextLevel == null) {
 			Debug.LogError ("seems like there is no next level?");
 			return;
 		}
+		currentLevel = nextLevel;
 
 		EventController.submitEvent (new StartGameEvent (currentLevel));
 		alreadySentStartGameEvent = true;

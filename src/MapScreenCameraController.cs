@@ -105,9 +105,14 @@ public class MapScreenCameraController : MonoBehaviour
         }
         
         currentTarget = target;
-        instance.StartCoroutine(instance.FocusCameraAtPosition(lastNodePosition, 
+        instance.StartCoroutine(instance.FocusCameraThenCallback(lastNodePosition, 
                                                             new Vector3(60.73082f, 353.3978f, 0f), 
-                                                            transitionSpeed));
+                                                            transitionSpeed, callback));
+    }
+
+    private IEnumerator FocusCameraThenCallback (Vector3 focusPoint, Vector3 focusRotation, float focusDuration, System.Action callback)
+    {
+        yield return StartCoroutine(FocusCameraAtPosition(focusPoint, focusRotation, focusDuration));
         if (callback != null) 
         {
             callback();

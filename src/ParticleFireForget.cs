@@ -39,6 +39,7 @@ public class ParticleFireForget: MonoBehaviour
 			foreach (ParticleSystem ps in m_Systems) {
 				ps.Play ();
 			}
+			m_BornTime = Time.time;
 			
 			if (m_EnabledWhilePlaying != null) {
 				foreach (GameObject go in m_EnabledWhilePlaying) {

@@ -8,6 +8,7 @@ using UnityEngine;
 public class ParticleScaler : MonoBehaviour
 {
   private ParticleSystem[] _particleSystems;
+  private float[] _sizePerScale;
 
   /// <summary>
   /// Child systems are found once and cached; systems added later are not picked up.
@@ -19,6 +20,13 @@ public class ParticleScaler : MonoBehaviour
       if (_particleSystems == null)
       {
         _particleSystems = GetComponentsInChildren<ParticleSystem>();
+        _sizePerScale = new float[_particleSystems.Length];
+        float startScale = transform.lossyScale.magnitude;
+        for (int i = 0; i < _particleSystems.Length; ++i)
+        {
+          if (_particleSystems[i] != null)
+            _sizePerScale[i] = startScale > 0f ? _particleSystems[i].startSize / startScale : _particleSystems[i].startSize;
+        }
       }
       return _particleSystems;
     }
@@ -35,7 +43,7 @@ public class ParticleScaler : MonoBehaviour
       if (system == null)
         continue;
 
-      system.startSize = scale;
+      system.startSize = _sizePerScale[i] * scale;
     }
   }
 }

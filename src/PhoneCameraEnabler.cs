@@ -26,6 +26,9 @@ public class PhoneCameraEnabler : MonoBehaviour
 
   public bool IsPhone()
   {
+    if (m_ForcePhone)
+      return true;
+
     // A dpi of zero means it is unknown, and such devices are treated as tablets.
     if (Screen.dpi <= float.Epsilon)
       return false;

@@ -460,11 +460,11 @@ public class StoreBoardAnimation : MonoBehaviour
                     match.gems.Add(new Gem(i % 8, i / 8));
                 }
 
-                for (int i = 0; i < 64; i++)
+                var spawned = objectsToDestroy.ToArray();
+                for (int i = 0; i < spawned.Length; i++)
                 {
-                    // Reads the first 64 entries of objectsToDestroy and treats index i as row i /
-                    // 8, column i % 8; this expects at least 64 spawned objects.
-                    var objToDestroy = objectsToDestroy[i];
+                    // Reads every spawned object and uses the gem's own row and column.
+                    var objToDestroy = spawned[i];
                     var g = objToDestroy.GetComponent<UIGem>();
                     if (g == null || g.type != GemType.Type3)
                     {
@@ -472,7 +472,7 @@ public class StoreBoardAnimation : MonoBehaviour
                     }
 
                     g.matchThatDestroyedThisGem = match;
-                    destroyGem(i / 8, i % 8, match);
+                    destroyGem(g.row, g.column, match);
                 }
             }
             else if (gem.type.isMatch4Gem())

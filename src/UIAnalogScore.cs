@@ -15,6 +15,14 @@ public class UIAnalogScore : MonoBehaviour, Listener, PlayerScoredEventListener
 		}
 	}
 
+	private void OnDestroy()
+	{
+		if (listenToScore)
+		{
+			EventController.unregister<PlayerScoredEvent>(this);
+		}
+	}
+
 	public void SetValue(long value)
 	{
 		// The sign is dropped. Digits fill from the right, so m_Numbers[0] is the ones digit.

@@ -89,6 +89,7 @@ public class UIAnalogTween : MonoBehaviour
 		{
 			m_TimeSinceLastSample = 0f;
 			s_Claim = Time.time;
+			SetValue((long)m_Value);
 		}
 		else
 		{

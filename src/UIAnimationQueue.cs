@@ -74,12 +74,13 @@ public class UIAnimationQueue : MonoBehaviour
 		// throws.
 		if(nameToGoTo != null)
 		{
+			nextIndex ++;
 			while(currentAnimationItem.description != nameToGoTo)
 			{
-				currentAnimationItem = this.animationItems[nextIndex++];
-
 				if(nextIndex >= this.animationItems.Length)
 					throw new System.ApplicationException("wanted to jump to '" + this.nameToGoTo + "' but there is no such item named in this queue!");
+
+				currentAnimationItem = this.animationItems[nextIndex++];
 			}
 
 

@@ -6,6 +6,9 @@ public class UIFloatingStoreExclamationMark : MonoBehaviour
 	public RectTransform targetPosition;
     public Image additionalImage;
 
+    private Vector3 initialScale;
+    private bool initialScaleStored;
+
     public void startAnimation(Vector3 startPosition)
 	{
 		Text locAltText = null;
@@ -16,6 +19,13 @@ public class UIFloatingStoreExclamationMark : MonoBehaviour
 			locAltText = GameObjectExtensions.FindChildByName(base.gameObject, "LocAlt").GetComponent<Text>();
 			locAltText.gameObject.SetActive(true);
 		}
+		if (!initialScaleStored)
+		{
+			initialScale = base.transform.localScale;
+			initialScaleStored = true;
+		}
+		base.transform.localScale = initialScale;
+		base.transform.position = startPosition;
 		base.gameObject.SetActive(true);
 		Image img = GetComponent<Image>();
 		// Timeline: wait 1.5 s, then fade in over 0.8 s (ends at 2.3 s).

@@ -109,6 +109,7 @@ public class UIFrenzyPower : MonoBehaviour, ITouchable, GameStartedEventListener
 					startColor.a = (byte)(f * 255);
 
 					particle.color = startColor;
+					particles[i] = particle;
 				}
 				system.SetParticles(particles, particles.Length);
 			}

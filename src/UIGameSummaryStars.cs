@@ -62,6 +62,10 @@ public class UIGameSummaryStars : MonoBehaviour
         {
             animateStar(star1.gameObject, afterFirst);
         }
+        else if (onComplete != null)
+        {
+            onComplete();
+        }
     }
 
     private void animateStar(GameObject star, Action onComplete)

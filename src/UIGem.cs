@@ -51,7 +51,7 @@ public class UIGem : MonoBehaviour, ITouchable, Listener, AwaitingNextPowerPhase
     int m_LastCount = -1;
     bool showingHint = false;
 
-    private bool m_IgnoreRestOfTouch = false;
+    private bool m_IgnoreRestOfTouch = true;
 
     bool _selected = false;
 

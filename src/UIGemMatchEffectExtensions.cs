@@ -225,10 +225,12 @@ static public class UIGemMatchEffectExtensions
 
 			if(MainGameScreen.Instance != null && MainGameScreen.Instance.board != null) {
 				GameObject tmp = VFXSystem.createEffect(VFXEffects.ElectricArc, MainGameScreen.Instance.board.GetPositionFor(sGem.row, sGem.column) - new Vector3(0f, 0f, 50f), Quaternion.Euler(new Vector3(0, 0, angle)));
+				if (null != tmp) {
 				tmp.GetComponentInChildren<ParticleSystem>().startLifetime *= 4;
 				// The particle size grows with distance, 45 per cell, so the arc reaches the
 				// target. Zero-length arcs to the gem's own cell get size 0.
 				tmp.GetComponentInChildren<ParticleSystem>().startSize = (45 * length);
+				}
 			}
 		});
 

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 public class UILevelFrame : MonoBehaviour {
 
     Vector3 basePosition;
+    int activeShakes;
 
     public void Start()
     {
@@ -63,7 +64,9 @@ public class UILevelFrame : MonoBehaviour {
 
     void shake()
     {
-        basePosition = transform.localPosition;
+        if(activeShakes == 0)
+            basePosition = transform.localPosition;
+        activeShakes++;
         LeanTween.value(gameObject, 0f, 1f, 0.3f).setOnUpdate(updateShake).setOnComplete(completeShake);
     }
 
@@ -82,6 +85,7 @@ public class UILevelFrame : MonoBehaviour {
     void completeShake()
     {
         // Snaps back to the exact start position after the shake.
+        activeShakes--;
         transform.localPosition = basePosition;
     }
 }

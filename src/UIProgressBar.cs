@@ -66,7 +66,7 @@ public class UIProgressBar : MonoBehaviour {
 	public void setProgress(float progress, float time = 1.6f) {
 		// Repeated equal values return early, so the ready sounds and effects fire only when the
 		// value changes.
-		if(this.progress == progress) return;
+		if(this.progress == Mathf.Clamp01(progress)) return;
 
 		oldProgress = this.progress;
 		// Values are clamped to 0..1, so the intro tweens going past 1 still read as full and fire

@@ -568,6 +568,7 @@ public class UIRotatePowerButton : MonoBehaviour, ITouchable, Listener, Awaiting
         currentlySelectedArea = null;
         isPowerCurrentlyBeingUsed = false;
         chosenAreaApproved = false;
+        currentRotationAngle = 0;
         phase = UIPowerRotatePhase.Initial;
 
     }

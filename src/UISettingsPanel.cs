@@ -120,7 +120,10 @@ public class UISettingsPanel : MonoBehaviour
 	private void onMusicVolumeChanged( float newValue )
 	{
 		// Dragging to zero also disables the channel, so the ON/OFF buttons follow the slider.
+		bool wasMusicEnabled = AudioManager.musicEnabled;
 		AudioManager.musicEnabled = newValue > 0;
+		if( AudioManager.musicEnabled && !wasMusicEnabled )
+			AudioManager.Instance.PlayMusic( "Sounds/mus_hub_map" );
 		AudioManager.musicVolume = newValue;
 		AudioManager.saveSettings();
 
@@ -212,6 +215,11 @@ public class UISettingsPanel : MonoBehaviour
 		// as a platform shortcut.
 		windowModeToggle.setValue( Screen.fullScreen );
 		resolutionToggle.setInteractable(Screen.fullScreen);
+	}
+
+	private void OnDisable()
+	{
+		hideAlphas();
 	}
 
 	public void hideAlphas()

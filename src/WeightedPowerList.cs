@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class WeightedPowerList {
 
@@ -29,9 +30,9 @@ public class WeightedPowerList {
 				throw new ArgumentException("the random custom weightings string is not valid due to a missing '*': " + text);
 			}
 
-			// double.Parse follows the current culture, so the decimal separator depends on the
-			// device locale.
-			double weight = double.Parse(valpow[0].Trim());
+			// double.Parse uses the invariant culture, so the decimal separator is always a dot,
+			// whatever the device locale.
+			double weight = double.Parse(valpow[0].Trim(), CultureInfo.InvariantCulture);
 			string powername = valpow[1].Trim();
 
 			// A repeated name keeps the last weight given.

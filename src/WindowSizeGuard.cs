@@ -107,6 +107,8 @@ public class WindowSizeGuard : MonoBehaviour
 			return false;
 		}
 
+		lastWidth = newWidth;
+		lastHeight = newHeight;
 		Screen.SetResolution(newWidth, newHeight, false);
 		return true;
 	}

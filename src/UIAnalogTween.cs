@@ -85,7 +85,7 @@ public class UIAnalogTween : MonoBehaviour
 				SetValueTween(value);
 			}
 		}
-		if (m_TimeSinceLastSample >= 0.45f && s_Claim != Time.time)
+		if (m_TimeSinceLastSample >= MAX_SAMPLE_TIME && s_Claim != Time.time)
 		{
 			m_TimeSinceLastSample = 0f;
 			s_Claim = Time.time;

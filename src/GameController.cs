@@ -960,7 +960,7 @@ public class GameController : Listener, AchievementUnlockedEventListener, Activa
         Analytics.resetStats();
 	}
 
-	static void tc( string achievementID )
+	static void rewardAchievement( string achievementID )
 	{
 		var achievement = MainGameScreen.Instance.artifactMappings.achievements.first( ac => { return ac.id == achievementID; } );
 		player.wallet += achievement.amountOfLostGemsRewarded;

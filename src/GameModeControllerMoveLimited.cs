@@ -28,7 +28,7 @@ public class GameModeControllerMoveLimited : GameModeControllerNormal {
 
 	public override float GetAnalogClockValue () {
 		// Shows the remaining moves, clamped to zero.
-		return (float)Mathf.Ceil(Mathf.Max(0, GameController.instance.currentLevel.maximumAllowedMoves-GameController.instance.numMoves));
+		return Mathf.Ceil(Mathf.Max(0, GameController.instance.currentLevel.maximumAllowedMoves-GameController.instance.numMoves));
 	}
 	
 }

@@ -36,15 +36,11 @@ public class DBRow {
     /// letter case.
     /// </summary>
     public int asInt(int index) {
-        string content = this[index];
-        int result = int.Parse(content);
-        return result;
+        return int.Parse(this[index]);
     }
 
     public bool asBool(int index) {
-        string content = this[index];
-        bool result = bool.Parse(content);
-        return result;
+        return bool.Parse(this[index]);
     }
 
     public string this[int index] {

@@ -15,8 +15,7 @@ public class UIAnalogClock : MonoBehaviour, Listener, GameTimeUpdatedEventListen
 	private void Start()
 	{
 		// The colon shows value 10 of its digit set, set without a flip.
-		UIAnalogNumber component = m_Colon.GetComponent<UIAnalogNumber>();
-		component.SetValueNoAnimation(10);
+		m_Colon.GetComponent<UIAnalogNumber>().SetValueNoAnimation(10);
 		SetTimeByDigits(0, 0, 0, 0);
 		EventController.register<GameTimeUpdatedEvent>(this);
 	}
@@ -36,33 +35,33 @@ public class UIAnalogClock : MonoBehaviour, Listener, GameTimeUpdatedEventListen
 		}
 		// For 125.7 the whole value is 125, giving seconds 5 (digits 0 and 5) and minutes 2
 		// (digits 0 and 2). Only the last two minute digits are shown, so 100 minutes reads 00.
-		int num = (int)time % 60;
-		char[] array = num.ToString().ToCharArray();
-		int result = 0;
-		int result2 = 0;
-		if (array.Length > 1)
+		int seconds = (int)time % 60;
+		char[] secondDigits = seconds.ToString().ToCharArray();
+		int seconds0 = 0;
+		int seconds10 = 0;
+		if (secondDigits.Length > 1)
 		{
-			result2 = int.Parse(array[array.Length - 2].ToString());
-			result = int.Parse(array[array.Length - 1].ToString());
+			seconds10 = int.Parse(secondDigits[secondDigits.Length - 2].ToString());
+			seconds0 = int.Parse(secondDigits[secondDigits.Length - 1].ToString());
 		}
 		else
 		{
-			result = int.Parse(array[0].ToString());
+			seconds0 = int.Parse(secondDigits[0].ToString());
 		}
-		num = (int)time / 60;
-		char[] array2 = num.ToString().ToCharArray();
-		int result3 = 0;
-		int result4 = 0;
-		if (array2.Length > 1)
+		int minutes = (int)time / 60;
+		char[] minuteDigits = minutes.ToString().ToCharArray();
+		int minutes0 = 0;
+		int minutes10 = 0;
+		if (minuteDigits.Length > 1)
 		{
-			result4 = int.Parse(array2[array2.Length - 2].ToString());
-			result3 = int.Parse(array2[array2.Length - 1].ToString());
+			minutes10 = int.Parse(minuteDigits[minuteDigits.Length - 2].ToString());
+			minutes0 = int.Parse(minuteDigits[minuteDigits.Length - 1].ToString());
 		}
 		else
 		{
-			result3 = int.Parse(array2[0].ToString());
+			minutes0 = int.Parse(minuteDigits[0].ToString());
 		}
-		SetTimeByDigits(result4, result3, result2, result);
+		SetTimeByDigits(minutes10, minutes0, seconds10, seconds0);
 	}
 
 	/// <summary>
@@ -70,14 +69,10 @@ public class UIAnalogClock : MonoBehaviour, Listener, GameTimeUpdatedEventListen
 	/// </summary>
 	private void SetTimeByDigits(int minutes10, int minutes0, int seconds10, int seconds0)
 	{
-		UIAnalogNumber component = m_Seconds0.GetComponent<UIAnalogNumber>();
-		component.SetValue(seconds0);
-		UIAnalogNumber component2 = m_Seconds10.GetComponent<UIAnalogNumber>();
-		component2.SetValue(seconds10);
-		UIAnalogNumber component3 = m_Minutes0.GetComponent<UIAnalogNumber>();
-		component3.SetValue(minutes0);
-		UIAnalogNumber component4 = m_Minutes10.GetComponent<UIAnalogNumber>();
-		component4.SetValue(minutes10);
+		m_Seconds0.GetComponent<UIAnalogNumber>().SetValue(seconds0);
+		m_Seconds10.GetComponent<UIAnalogNumber>().SetValue(seconds10);
+		m_Minutes0.GetComponent<UIAnalogNumber>().SetValue(minutes0);
+		m_Minutes10.GetComponent<UIAnalogNumber>().SetValue(minutes10);
 	}
 
 	private void OnDestroy()

@@ -22,10 +22,8 @@ public class UIAnalogNumber : MonoBehaviour
 		// completes.
 		if (desiredValue != m_CurrentValue)
 		{
-			UIFullNumber component = m_FullNumber.GetComponent<UIFullNumber>();
-			UIFlipNumber component2 = m_FlipNumber.GetComponent<UIFlipNumber>();
-			component2.SetValue(m_CurrentValue, desiredValue, OnSetValueAnimationComplete, desiredValue);
-			component.SetTopValue(desiredValue);
+			m_FlipNumber.GetComponent<UIFlipNumber>().SetValue(m_CurrentValue, desiredValue, OnSetValueAnimationComplete, desiredValue);
+			m_FullNumber.GetComponent<UIFullNumber>().SetTopValue(desiredValue);
 			m_CurrentValue = desiredValue;
 		}
 	}
@@ -37,8 +35,7 @@ public class UIAnalogNumber : MonoBehaviour
 
 	public void OnSetValueAnimationComplete(object value)
 	{
-		UIFullNumber component = m_FullNumber.GetComponent<UIFullNumber>();
-		component.SetBottomValue((int)value);
+		m_FullNumber.GetComponent<UIFullNumber>().SetBottomValue((int)value);
 	}
 
 	/// <summary>
@@ -46,8 +43,7 @@ public class UIAnalogNumber : MonoBehaviour
 	/// </summary>
 	public void SetValueNoAnimation(int value)
 	{
-		UIFullNumber component = m_FullNumber.GetComponent<UIFullNumber>();
-		component.SetValue(value);
+		m_FullNumber.GetComponent<UIFullNumber>().SetValue(value);
 		desiredValue = value;
 		m_CurrentValue = value;
 	}

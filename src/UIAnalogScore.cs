@@ -27,19 +27,17 @@ public class UIAnalogScore : MonoBehaviour, Listener, PlayerScoredEventListener
 	{
 		// The sign is dropped. Digits fill from the right, so m_Numbers[0] is the ones digit.
 		// Unused slots show 0 and extra digits are lost: 1234 with three slots shows 234.
-		long num = ((value >= 0) ? value : (-value));
-		string text = num.ToString();
-		int num2 = 0;
-		for (int num3 = text.Length - 1; num2 < m_Numbers.Length; num2++, num3--)
+		long absValue = ((value >= 0) ? value : (-value));
+		string text = absValue.ToString();
+		int slot = 0;
+		for (int digitIndex = text.Length - 1; slot < m_Numbers.Length; slot++, digitIndex--)
 		{
-			int result = 0;
-			if (num3 >= 0)
+			int digit = 0;
+			if (digitIndex >= 0)
 			{
-				string s = text[num3].ToString();
-				result = int.Parse(s);
+				digit = int.Parse(text[digitIndex].ToString());
 			}
-			UIAnalogNumber component = m_Numbers[num2].GetComponent<UIAnalogNumber>();
-			component.SetValue(result);
+			m_Numbers[slot].GetComponent<UIAnalogNumber>().SetValue(digit);
 		}
 	}
 

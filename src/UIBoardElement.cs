@@ -95,9 +95,9 @@ public class UIBoardElement : MonoBehaviour
 		Vector3 position = base.transform.position;
 		if (m_Transitioning)
 		{
-			Vector3 vector = m_TransitioningTo - targetPos;
-			vector.z = 0f;
-			if (vector.sqrMagnitude < 1f)
+			Vector3 targetShift = m_TransitioningTo - targetPos;
+			targetShift.z = 0f;
+			if (targetShift.sqrMagnitude < 1f)
 			{
 				return;
 			}
@@ -105,9 +105,9 @@ public class UIBoardElement : MonoBehaviour
 		}
 		else
 		{
-			Vector3 vector2 = position - targetPos;
-			vector2.z = 0f;
-			if (vector2.sqrMagnitude < 1f)
+			Vector3 toTarget = position - targetPos;
+			toTarget.z = 0f;
+			if (toTarget.sqrMagnitude < 1f)
 			{
 				return;
 			}

@@ -139,9 +139,9 @@ public class StartScreen : MonoBehaviour
         LeanTween.value(this.gameObject, 0, 1, 3.0f).setOnComplete(OnTimeOutComplete);
     }
 
-    private void checkDatabase(string svnRevNo)
+    private void checkDatabase(string dbVersion)
     {
-        if (!PlayerPrefs.HasKey("_ver") || (PlayerPrefs.GetString("_ver", string.Empty)) != svnRevNo)
+        if (!PlayerPrefs.HasKey("_ver") || (PlayerPrefs.GetString("_ver", string.Empty)) != dbVersion)
         {
 
         }

@@ -32,7 +32,7 @@ public class MoveBasedStarController : Listener, StarController {
 	public static float calculateStarPosition(int value, float maxValue)
 	{
 		// A level with maximumAllowedMoves of 0 divides by zero and yields NaN or infinity.
-		return ((float) (maxValue - value) / maxValue);
+		return (maxValue - value) / maxValue;
 	}
 	
 	public void initialize()

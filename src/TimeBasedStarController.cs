@@ -24,7 +24,7 @@ public class TimeBasedStarController : Listener, StarController {
 	
 	public static float calculateStarPosition(int value, float maxValue)
 	{
-		return ((float) (maxValue - value) / maxValue);
+		return (maxValue - value) / maxValue;
 	}
 	
 	public void initialize()

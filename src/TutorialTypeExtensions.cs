@@ -17,8 +17,7 @@ public static class TutorialTypeExtensions
 		if(obj.GetType() != typeof(string))
 			return false;
 
-		string convertedObject = (string)obj;
-		convertedObject = convertedObject.ToLower();
+		string convertedObject = obj.ToLower();
 
 		switch(source)
 		{

@@ -158,17 +158,15 @@ public static class MatchTypeExtensions {
                     continue;
                 }
                 GemType targetType = gems[0].type;
-                bool isMatch = false;
-                // isMatch here flags a mismatch: it goes true when a corner is missing,
-                // unmatchable or a different type.
+                bool isMismatch = false;
                 for (int i = 1; i < 5; ++i) {
                     // Compare to first gem type
                     if (gems[i] == null || !gems[i].isMatchable(ignoreAnimationState) || gems[i].type != targetType) {
-                        isMatch = true;
+                        isMismatch = true;
                         break;
                     }
                 }
-                if (!isMatch) {
+                if (!isMismatch) {
                     Match newMatch = new Match();
                     foreach (Gem gem in gems) {
                         newMatch.gems.Add(gem);

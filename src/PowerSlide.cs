@@ -152,29 +152,28 @@ public class PowerSlide : SingleUseLimitedPower
         // 8 an offset of -10 becomes -2 and an offset of 10 becomes 2.
         int signedOffset = (int)Mathf.Sign(offset) * (Mathf.Abs(offset) % (size));
 
-        // The names are swapped on purpose: r holds the column and c holds the row. The returned
-        // Vector2 is then (x=column, y=row), which matches how callers read it.
-        int r = currentC;
-        int c = currentR;
+        // The returned Vector2 is (x=column, y=row), which matches how callers read it.
+        int col = currentC;
+        int row = currentR;
         if (horizontal)
         {
-            r += signedOffset;
+            col += signedOffset;
             // The wrap uses the target's absolute index against size. This assumes the line starts
             // at index 0.
-            if (r < 0)
-                r += size;
-            else if (r >= size)
-                r %= size;
+            if (col < 0)
+                col += size;
+            else if (col >= size)
+                col %= size;
         }
         else
         {
-            c += signedOffset;
-            if (c < 0)
-                c += size;
-            else if (c >= size)
-                c %= size;
+            row += signedOffset;
+            if (row < 0)
+                row += size;
+            else if (row >= size)
+                row %= size;
         }
 
-        return new Vector2(r, c);
+        return new Vector2(col, row);
     }
 }

@@ -318,8 +318,7 @@ public class StoreBoardAnimation : MonoBehaviour
         }
         else
         {
-            var inTypeString = type.asString();
-            prefabArray = gemMappings.Dictionary[inTypeString];
+            prefabArray = gemMappings.Dictionary[type.asString()];
         }
 
         GameObject gemToAttach = GameObject.Instantiate(prefabArray.anyElement());
@@ -633,8 +632,7 @@ public class StoreBoardAnimation : MonoBehaviour
     {
         foreach (StoreAnimationInfos animationInfo in storeAnimationSetups)
         {
-            var matching = animationInfo.applicableToStoreItemIds.first(e => e == storeItemId) != null;
-            if (matching)
+            if (animationInfo.applicableToStoreItemIds.first(e => e == storeItemId) != null)
             {
                 return animationInfo;
             }

@@ -207,8 +207,7 @@ public class UICardCollection : MonoBehaviour
 				noArtifactSoFar = false;
 			    var location = card.location.Replace(" ", string.Empty).ToLower();
 			    var fullLocalizationKey = "storysnippet." + location + "." + card.unlockStartLevelNum;
-				var snippetLocalized = Localization.localize(fullLocalizationKey);
-				contentText = snippetLocalized;
+				contentText = Localization.localize(fullLocalizationKey);
 			}
 			// startIndex ends on the last unlocked artifact card; achievement cards count only
 			// until the first unlocked artifact is seen.

@@ -504,9 +504,8 @@ public class UIFakePowerUsage : MonoBehaviour
         // selector follows that tile.
         LeanTween.move(innerGear, targetCenter + new Vector3(0, 0, 0), 3f).setEase(LeanTweenType.linear).setOnUpdate((Vector3 f) =>
            {
-               Vector3 onLine = f;
                RaycastHit hit;
-               if (Physics.Raycast(new Ray(onLine + new Vector3(0.1f, -0.1f), innerGear.transform.up * -1), out hit) && hit.collider.gameObject.name.Contains("Tile"))
+               if (Physics.Raycast(new Ray(f + new Vector3(0.1f, -0.1f), innerGear.transform.up * -1), out hit) && hit.collider.gameObject.name.Contains("Tile"))
                {
                    // Reads the grid coordinates from tile names of the form "Tile (a,b)". A name
                    // containing "Tile" without two comma-separated integers makes Int32.Parse

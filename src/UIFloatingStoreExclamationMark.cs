@@ -35,11 +35,11 @@ public class UIFloatingStoreExclamationMark : MonoBehaviour
 			{
 				if (locAltText == null)
 				{
-					((Graphic)img).color = ((Graphic)img).color.withAlpha(f);
+					img.color = img.color.withAlpha(f);
 				}
 				else
 				{
-					((Graphic)locAltText).color = ((Graphic)locAltText).color.withAlpha(f);
+					locAltText.color = locAltText.color.withAlpha(f);
 				}
                 // The optional extra image fades alongside whichever graphic is chosen.
                 if (additionalImage != null)
@@ -60,11 +60,11 @@ public class UIFloatingStoreExclamationMark : MonoBehaviour
 				{
 					if (locAltText == null)
 					{
-						((Graphic)img).color = ((Graphic)img).color.withAlpha(f);
+						img.color = img.color.withAlpha(f);
 					}
 					else
 					{
-						((Graphic)locAltText).color = ((Graphic)locAltText).color.withAlpha(f);
+						locAltText.color = locAltText.color.withAlpha(f);
 					}
                     if (additionalImage != null)
                     {

@@ -222,8 +222,7 @@ public class UIRotatePowerButton : MonoBehaviour, ITouchable, Listener, Awaiting
         
         // The gear's local axes differ from screen axes: the screen x and y deltas map to negative
         // local x and z, and local y is held at 150.
-        Vector3 newWorldPos = new Vector3(-diffVec.x, 150, -diffVec.y);
-        innerGear.transform.localPosition = newWorldPos;
+        innerGear.transform.localPosition = new Vector3(-diffVec.x, 150, -diffVec.y);
     }
 
     void moveSelectedArea() 

@@ -97,7 +97,7 @@ public class WindowSizeGuard : MonoBehaviour
 		// The dimension the user changed is kept and the other is derived, e.g. width 1000 at
 		// ratio 1.15 gives height 870.
 		if(lastWidth != width)
-			newHeight = (int)Mathf.Round(width/(float)(minAspect ? minAspectRatio : maxAspectRation));
+			newHeight = (int)Mathf.Round(width/(minAspect ? minAspectRatio : maxAspectRation));
 		else if(lastHeight != height)
 			newWidth = (int)Mathf.Round(height*(minAspect ? minAspectRatio : maxAspectRation));
 

@@ -10,8 +10,8 @@ public class UIFadeInOutUpgoingText: MonoBehaviour {
 		// Non-English languages show the LocalizedTextAlt child and fade its Text instead of the
 		// sprite.
 		if (Localization.currentLanguage != "en") {
-			GameObject en = gameObject.FindChildByName ("LocalizedTextAlt");
-			en.SetActive(true);
+			GameObject altText = gameObject.FindChildByName ("LocalizedTextAlt");
+			altText.SetActive(true);
 			isEnglish = false;
 		}
 

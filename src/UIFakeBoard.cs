@@ -103,7 +103,7 @@ public class UIFakeBoard : MonoBehaviour {
         }
 
         // item is already known to be non-null here, so this is always item.name.
-        var assetBundlerTryout = item != null ? item.name : string.Empty;
+        var storeItemId = item != null ? item.name : string.Empty;
 
         currentActivePower = item.storeAction.powerTypeParam;
 
@@ -141,7 +141,7 @@ public class UIFakeBoard : MonoBehaviour {
                 currentEffect.SetActive(true);
             }
         }
-        setupPowerPresentation(currentActivePower, assetBundlerTryout);
+        setupPowerPresentation(currentActivePower, storeItemId);
     }
 
     void setupPowerPresentation(PowerType p, string storeItemId) {

@@ -910,8 +910,8 @@ public class UIFakePowerUsage : MonoBehaviour
 			float newValue;
 			// Dividing time by BOUNCE_PERIOD sets how fast the sine advances; each tile's offset
 			// shifts its phase.
-			float shaft = (Time.time / BOUNCE_PERIOD) + m_TimeOffsets[i];
-			newValue = Mathf.Sin(shaft) * BOUNCE_MAGNITUDE;
+			float phase = (Time.time / BOUNCE_PERIOD) + m_TimeOffsets[i];
+			newValue = Mathf.Sin(phase) * BOUNCE_MAGNITUDE;
 			// The shift keeps the bounce at or below the base height, in the range -0.4 to 0
 			// units.
 			newValue = newValue - BOUNCE_MAGNITUDE;

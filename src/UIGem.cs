@@ -161,12 +161,12 @@ public class UIGem : MonoBehaviour, ITouchable, Listener, AwaitingNextPowerPhase
 
         // Duration grows with distance: 200 units at TransitionSpeed 0.5 gives 200 / 100 * 0.5 = 1
         // second, plus up to 0.25 s random jitter so falling gems do not land in lockstep.
-        float V = (targetPos - currentlyAt).magnitude / 100 * MainGameScreen.Instance.frontendProperties.TransitionSpeed;
+        float duration = (targetPos - currentlyAt).magnitude / 100 * MainGameScreen.Instance.frontendProperties.TransitionSpeed;
         inTransition = true;
         m_TransitioningTo = targetPos;
 
 
-        LeanTween.move(gameObject, targetPos, V + UnityEngine.Random.value * 0.25f).setEase(MainGameScreen.Instance.frontendProperties.gemFallingAnimation)
+        LeanTween.move(gameObject, targetPos, duration + UnityEngine.Random.value * 0.25f).setEase(MainGameScreen.Instance.frontendProperties.gemFallingAnimation)
             .setOnComplete(() => { TransitionComplete(); })
             .setFrom(transform.position);
     }

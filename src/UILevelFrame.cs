@@ -20,8 +20,8 @@ public class UILevelFrame : MonoBehaviour {
             shake();
             return;
         }
-        float scale = 0.1f;
-        LeanTween.scale(gameObject, new Vector3(1.1f, 1.1f, 1.1f), scale).setRepeat(2).setLoopType(LeanTweenType.pingPong).setOnCompleteParam(onCompleteParam).setOnComplete(onComplete);
+        float duration = 0.1f;
+        LeanTween.scale(gameObject, new Vector3(1.1f, 1.1f, 1.1f), duration).setRepeat(2).setLoopType(LeanTweenType.pingPong).setOnCompleteParam(onCompleteParam).setOnComplete(onComplete);
     }
 
     public void SetLevel(string text) {

@@ -32,7 +32,7 @@ public class UIMapLocation : MonoBehaviour
 
     public void OnClick(object onCompleteParam, Action<object> onComplete)
     {
-        float scale = 0.25f;
+        float duration = 0.25f;
         var go = this.m_LockedMarker;
         // A locked location pulses its locked marker; an unlocked one stops its idle pulse first
         // and pulses its location marker.
@@ -43,7 +43,7 @@ public class UIMapLocation : MonoBehaviour
             // SetLocked(false) creates a new one.
             DestroyLocationMarkerAnimation();
         }
-        LeanTween.scale(go, new Vector3(1.2f, 1.2f, 1.2f), scale).setRepeat(2).setLoopPingPong().setOnCompleteParam(onCompleteParam).setOnComplete(onComplete);
+        LeanTween.scale(go, new Vector3(1.2f, 1.2f, 1.2f), duration).setRepeat(2).setLoopPingPong().setOnCompleteParam(onCompleteParam).setOnComplete(onComplete);
     }
 
     public void SetFinished(bool isFinished)

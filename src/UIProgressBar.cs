@@ -251,27 +251,26 @@ public class UIProgressBar : MonoBehaviour {
 		if(ledEffects.Length > 0) {
 			foreach(GameObject go in ledEffects) {
 				float alpha = go.GetComponent<ParticleSystem>().startColor.a;
-				go.GetComponent<ParticleSystem>().startColor = desaturateColor(color, alpha);
+				go.GetComponent<ParticleSystem>().startColor = saturateColor(color, alpha);
 
 				foreach(ParticleSystem childPs in go.GetComponentsInChildren<ParticleSystem>()) {
 					alpha = childPs.startColor.a;
-					childPs.startColor = desaturateColor(color, alpha); 
+					childPs.startColor = saturateColor(color, alpha); 
 				}
 			}
 		}
 	}
 
 	/// <summary>
-	/// Despite the name, saturation is forced to full, keeping hue and value and the caller's
-	/// alpha.
+	/// Saturation is forced to full, keeping hue and value and the caller's alpha.
 	/// </summary>
-	Color desaturateColor(Color original, float alpha) {
+	Color saturateColor(Color original, float alpha) {
 		float h, s, v;
 		original.asHSV(out h, out s, out v);
-		Color desaturated = ColorExt.fromHSV(h, 1f, v);
-		desaturated.a = alpha;
+		Color saturated = ColorExt.fromHSV(h, 1f, v);
+		saturated.a = alpha;
 
-		return desaturated;
+		return saturated;
 	}
 
 	public void updateColors() {

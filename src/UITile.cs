@@ -403,10 +403,10 @@ public class UITile : MonoBehaviour,ITouchable, Listener, AwaitingNextPowerPhase
 	private void updateLockShake(float t)
 	{
 		float sinX = Mathf.Sin(t * Mathf.PI * 4);
-		float cosY = Mathf.Sin((t + 1) * Mathf.PI * 3);
+		float sinY = Mathf.Sin((t + 1) * Mathf.PI * 3);
 		// The offset is up to 15 units and shrinks to 0 as t reaches 1. All three locks share lock
 		// 1's z.
-		Vector3 pos = new Vector3(sinX, cosY, 0) * 15 * (1 - t);
+		Vector3 pos = new Vector3(sinX, sinY, 0) * 15 * (1 - t);
 		pos.z = m_Lock1.transform.localPosition.z;
 		m_Lock1.transform.localPosition = pos;
 		m_Lock2.transform.localPosition = pos;

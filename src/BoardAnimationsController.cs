@@ -33,8 +33,7 @@ public class BoardAnimationsController : MonoBehaviour
 		{
 			return;
 		}
-		Animator[] array = animators;
-		foreach (Animator animator in array)
+		foreach (Animator animator in animators)
 		{
 			if (animator != null && animator.isActiveAndEnabled)
 			{

@@ -59,8 +59,7 @@ public class Carousel  : ITouchable {
     private float t;
     public void onTouchMove(Vector2 pos) 
     {
-        Vector2 currentTouch = pos;
-        Vector2 delta =  currentTouch - lastTouchPos;
+        Vector2 delta =  pos - lastTouchPos;
 
         oneBeforeLastTouchPos = lastTouchPos;
         lastTouchPos = pos;
@@ -202,9 +201,8 @@ public class Carousel  : ITouchable {
             // 1 for the centred card, falling by 1/numLayers per position. It is zero or negative
             // numLayers cards away.
             float selectionRadius = (-Mathf.Abs((s - percentageMoved)) + numLayers) * (1.0f/ numLayers);
-            float test = selectionRadius;
             item.transform.localPosition = new Vector3(center.x + helperFunc(s - percentageMoved) * (spread + MARGIN), item.transform.localPosition.y);
-            item.transform.localScale = new Vector3(test, test, test);
+            item.transform.localScale = new Vector3(selectionRadius, selectionRadius, selectionRadius);
 
             GameObject innerChild = item.FindChildByName("LevelcardPrefab1");
             innerChild.GetComponent<UnityEngine.UI.Image>().color = new Color((selectionRadius*selectionRadius), (selectionRadius * selectionRadius), (selectionRadius * selectionRadius));

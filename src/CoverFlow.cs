@@ -110,10 +110,10 @@ public class CoverFlow : ITouchable
 
 	public void onTouchMove( Vector2 pos )
 	{
-		Vector3 den = transformToWorldspace( pos - startTouchPos );
+		Vector3 worldDelta = transformToWorldspace( pos - startTouchPos );
 		startTouchPos = pos;
 
-		processMove( den.x );
+		processMove( worldDelta.x );
 	}
 
 	public void onTouchEnd()

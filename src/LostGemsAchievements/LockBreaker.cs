@@ -75,7 +75,7 @@ namespace LostGemsAchievements
 				timeWindow.Dequeue();
 			}
 			
-			if(timeWindow.Count >= 5)
+			if(timeWindow.Count >= lockBreaksNeeded)
 			{
 				AchievementSystem.unlock(id);
 				ignoreFutureEvents = true;

@@ -114,8 +114,7 @@ public class InkSplashEffect : MonoBehaviour {
 		
 		if (isFromMapScreen)
 		{
-			Sprite clearBGSprite = Resources.Load<Sprite>("UI/backgrounds/" + MainGameScreen.currentLevel.location + "/background");
-			clearBG.sprite = clearBGSprite;
+			clearBG.sprite = Resources.Load<Sprite>("UI/backgrounds/" + MainGameScreen.currentLevel.location + "/background");
 			clearBG.gameObject.SetActive(true);
 		}
 		
@@ -147,10 +146,10 @@ public class InkSplashEffect : MonoBehaviour {
 		levelInfoPanel.gameObject.SetActive (true);
 		
 		levelInfoPanel.color = levelInfoPanel.color.withAlpha(0f);
-		// Holds the panel's target scale, not a position; the panel grows from zero back to it.
-		var pos = levelInfoPanel.transform.localScale;
+		// The panel grows from zero back to its target scale.
+		var targetScale = levelInfoPanel.transform.localScale;
 		levelInfoPanel.transform.localScale = Vector3.zero;
-		LeanTween.scale (levelInfoPanel.gameObject, pos, 2f).setEase (LeanTweenType.easeInOutSine);
+		LeanTween.scale (levelInfoPanel.gameObject, targetScale, 2f).setEase (LeanTweenType.easeInOutSine);
 
 		
 		return LeanTween.value (levelInfoHiding.gameObject, 1f, 0f, 1f).setEase (LeanTweenType.easeInSine).setOnUpdate ((float f) => {

@@ -13,9 +13,9 @@ public class IntroMoviePlayer : MonoBehaviour
     {
 
         //glitch fixed from aspect ratio change
-        float ScreeApsect = 1.0f * Screen.width / Screen.height;
+        float screenAspect = 1.0f * Screen.width / Screen.height;
         float MovieAspect = 16.0f / 9.0f; 
-        transform.localScale = transform.localScale * ScreeApsect / MovieAspect;
+        transform.localScale = transform.localScale * screenAspect / MovieAspect;
 
 
         if (movie != null)

@@ -595,10 +595,10 @@ public class MainGameScreen
 				EventController.submitEvent (new PauseGameEvent (true, true));
 			}
 
-			// Despite the name, this is a bool that is true while the freeze cooldown is running.
-			// The effects switch on and off only on the edges where it changes, not every frame.
-			var freezeCooldownInSeconds = gameController.timeFreezeCooldown > 0f;
-			if (freezeCooldownInSeconds && !timeFreezeEffectActive) {
+			// True while the freeze cooldown is running. The effects switch on and off only on the
+			// edges where it changes, not every frame.
+			var isFreezeCooldownActive = gameController.timeFreezeCooldown > 0f;
+			if (isFreezeCooldownActive && !timeFreezeEffectActive) {
 				timeFreezeEffects.forEach (fx => {
 					fx.SetActive (true);
 					var emit = fx.GetComponent<ParticleSystem> ();
@@ -609,7 +609,7 @@ public class MainGameScreen
 				timeFreezeText.startAnimation ();
 
 				timeFreezeEffectActive = true;
-			} else if (!freezeCooldownInSeconds && timeFreezeEffectActive) {
+			} else if (!isFreezeCooldownActive && timeFreezeEffectActive) {
 				timeFreezeEffects.forEach (fx => {
 					var emit = fx.GetComponent<ParticleSystem> ();
 					emit.enableEmission = false;
@@ -1665,9 +1665,7 @@ public class MainGameScreen
 			//show loadout stuff
 			uiLoadoutPanel.SetActive (true);
 			uiLoadoutSelectionText.gameObject.SetActive (true);
-			var selectionTextMaxLength = currentLevel.amountChoosablePowers;
-
-			var selectText = Localization.localize ("@loadout.selection.text@").Replace ("{{x}}", "" + selectionTextMaxLength);
+			var selectText = Localization.localize ("@loadout.selection.text@").Replace ("{{x}}", "" + currentLevel.amountChoosablePowers);
 			selectText = UILevelCompletion.resolveTextSize (selectText, 30);
 			uiLoadoutSelectionText.text = selectText;
 

@@ -398,12 +398,9 @@ public class MapScreen : MonoBehaviour {
 	// Updates map plane transformation with transition animation running
 	//
 	void updateMapTransformation() {
-		float t;
 		// Negative currTime gives a negative ratio during the initial delay; ratio 1 is reached
 		// after mapTextureDissolveTime seconds and keeps growing after.
-		t = currTime / mapTextureDissolveTime;
-
-		setMaterialDissolveRatio(getMapPlaneMaterial(), t);
+		setMaterialDissolveRatio(getMapPlaneMaterial(), currTime / mapTextureDissolveTime);
 	}
 
 	//
@@ -498,18 +495,18 @@ public class MapScreen : MonoBehaviour {
 		// init locations
 		foreach (MapLocation mapLocation in this.mapLocations) {
 			// lock/unlock locations
-			bool listLocationUnlocked = gamePlayProperties.getLocationByName(mapLocation.locationName).unlocksAfterXLevels <= playedLevels;
+			bool isLocationUnlocked = gamePlayProperties.getLocationByName(mapLocation.locationName).unlocksAfterXLevels <= playedLevels;
 			bool isLocationFinished = LevelManager.isLocationFinished(mapLocation.locationName);
 			
 			// Lock lookup here ignores case, unlike handleTapOnScrolls; a location with no
 			// matching lock entry throws on the next line.
 			MapLockedObjects curLocationLock = locationLocks.first(lo => { return lo.locationName.ToLower() == mapLocation.locationName.ToLower(); });
-			curLocationLock.lockObject.SetActive(!listLocationUnlocked);
+			curLocationLock.lockObject.SetActive(!isLocationUnlocked);
 			curLocationLock.checkmarkObject.SetActive(isLocationFinished);
 			
 			// A location unlocked by progress (not one open from the start) shows the new-location
 			// tutorial once per profile; the _lock key records that it was shown.
-			if (!PlayerPrefs.HasKey("_profile"+Profiles.currentActiveProfileIndex+"_lock"+mapLocation.locationName) && listLocationUnlocked && gamePlayProperties.getLocationByName(mapLocation.locationName).unlocksAfterXLevels != 0) {
+			if (!PlayerPrefs.HasKey("_profile"+Profiles.currentActiveProfileIndex+"_lock"+mapLocation.locationName) && isLocationUnlocked && gamePlayProperties.getLocationByName(mapLocation.locationName).unlocksAfterXLevels != 0) {
 				lastUnlockedLocation = mapLocation.locationName;
 				tutorials.first(tut => tut.tutorialType == TutorialType.NewLocationUnlocked).runTutorial();
 				PlayerPrefs.SetInt("_profile"+Profiles.currentActiveProfileIndex+"_lock"+mapLocation.locationName, 1);

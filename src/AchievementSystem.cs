@@ -134,8 +134,6 @@ public class AchievementSystem
 		var newDict = new Dictionary<string, Achievement>();
 		var current = new List<Achievement>(achievements.Values);
 		
-		achievements.Clear();
-		
 		ListExtensions.forEach(result.achievements, (Achievement a) =>
 			{
 				Achievement found = ArrayExtensions.first(current.ToArray(), (Achievement a2) => { return a2.providerId == a.providerId; });
@@ -147,16 +145,15 @@ public class AchievementSystem
 					throw new ApplicationException("The achievement provider returned an unknown achievement: " + a.ToString());
 				}
 				
-				a.id = found.id;
-				a.name = found.name;
-				a.description = found.description;
-				a.type = found.type;
+				// The registered instance is kept, so its listeners stay its own; it takes the stored state.
+				found.state = a.state;
+				found.currentSteps = a.currentSteps;
 				
 				// Removed so each registered achievement is matched at most once; a second result
 				// with the same providerId throws.
 				current.Remove(found);
 				
-				newDict.Add(found.id, a);
+				newDict.Add(found.id, found);
 			});
 		
 		ListExtensions.forEach(current, (Achievement item) =>
@@ -164,6 +161,7 @@ public class AchievementSystem
 				newDict.Add(item.id, item);
 			});
 		
+		achievements.Clear();
 		achievements = newDict;
 	}
 

@@ -38,11 +38,24 @@ public class RulesTests : GameTest {
 		AchievementSystem.loadCodeStaticAchievements();
 		AchievementSystem.unlock(ProviderIds.TripleMatch);
 		Assert.True(AchievementSystem.get(ProviderIds.TripleMatch).isUnlocked);
+		// The map's start loads the profile's stored states after a game.
+		AchievementSystem.loadStateFromProvider();
 
 		Profiles.setActiveSlot(1);
 		Assert.False(AchievementSystem.get(ProviderIds.TripleMatch).isUnlocked);
 		Profiles.setActiveSlot(0);
 		Assert.True(AchievementSystem.get(ProviderIds.TripleMatch).isUnlocked);
+	}
+
+	[Fact]
+	public void AStoredRowOfAnUnknownAchievementFailsTheLoadAndKeepsTheRegisteredOnes() {
+		SimpleDB database = new PlayerPrefsSimpleDBImpl();
+		database.setDatabase("_profile" + Profiles.currentActiveProfileIndex);
+		DBTable table = database.getTable("achievements");
+		table.addRow(new[] { "achievement.gone", "Unlocked", "Standard", "1", "1" });
+		database.updateTable(table);
+		Assert.Throws<System.ApplicationException>(() => AchievementSystem.loadStateFromProvider());
+		Assert.False(AchievementSystem.get(ProviderIds.TripleMatch).isUnlocked);
 	}
 
 	static void UseSettings() {

@@ -177,8 +177,8 @@ public class UIBoardSelector : MonoBehaviour
 
         var arrows = gameObject.FindChildByName("SlidingArrows");
         if(type == PowerType.SlideColumn){
-            // Rotate is relative, so each call for a column turns the arrows another 90 degrees.
-            arrows.transform.Rotate(new Vector3(0, 0, 90));
+            // Rotate is relative, so the arrows are turned for a column once, when shown.
+            if (show) arrows.transform.Rotate(new Vector3(0, 0, 90));
             arrows.transform.position = new Vector3(arrows.transform.position.x, 0, -300);
         }else
             arrows.transform.position = new Vector3(-300, arrows.transform.position.y, -300);

@@ -161,7 +161,6 @@ public class AchievementSystem
 				newDict.Add(item.id, item);
 			});
 		
-		achievements.Clear();
 		achievements = newDict;
 	}
 
